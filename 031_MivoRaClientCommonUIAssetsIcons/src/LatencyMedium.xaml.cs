@@ -1,0 +1,20 @@
+using System.CodeDom.Compiler;
+using MivoRa.Client.Common.UI.Automation;
+using MivoRa.Client.Common.UI.Assets.Icons.Base;
+using Microsoft.UI.Xaml;
+using Microsoft.UI.Xaml.Automation.Peers;
+using Microsoft.UI.Xaml.Controls;
+
+namespace MivoRa.Client.Common.UI.Assets.Icons;
+
+/// <summary>
+/// Medium latency icon.
+/// </summary>
+public sealed partial class LatencyMedium : IconUserControl
+{
+    public LatencyMedium()
+    {
+        // Loads the medium-latency markup; its content exists only after this call returns.
+        InitializeComponent();
+    }
+}
