@@ -44,6 +44,12 @@ public sealed class UpdateRequiredException : Exception
 /// <see cref="Unvouched"/> is set when the key was only in the unverified layer.</summary>
 public sealed class ConnectionNotReadyException : Exception
 {
+    public ConnectionNotReadyException(bool timedOut, bool unvouched) : base("connection not ready")
+    {
+        TimedOut = timedOut;
+        Unvouched = unvouched;
+    }
+
     public bool TimedOut { get; }
     public bool Unvouched { get; }
 }

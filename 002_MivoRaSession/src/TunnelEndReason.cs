@@ -1,5 +1,9 @@
 namespace MivoRa.Session;
 
+/// <summary>
+/// Why the tunnel ended; one definition for MivoRa.Session and MivoRa.Session.Vpn alike. Every
+/// transition is routed through <see cref="Vpn.TunnelEndPolicy"/>.
+/// </summary>
 public enum TunnelEndReason
 {
     /// <summary>

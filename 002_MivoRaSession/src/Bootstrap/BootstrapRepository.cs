@@ -20,7 +20,7 @@ public sealed record BootstrapConfig(IReadOnlyDictionary<string, byte[]> Manifes
 /// older signed one is the ordinary case, not an attack.</p></summary>
 public sealed class BootstrapRepository(
     Func<string> cacheFile,
-    Func<string> readSeed,
+    Func<string?> readSeed,
     BootstrapConfig config,
     BootstrapFetch fetch,
     Func<DateTimeOffset>? clock = null) : IManifestSource
@@ -52,7 +52,7 @@ public sealed class BootstrapRepository(
     public static long StoredGeneration { get; private set; }
     public static event Action<long>? Stored;
 
-    public Task<BootstrapManifest?> LoadLocal(CancellationToken ct) => Task.FromResult(ReadLocal(clock()).Best);
+    public Task<BootstrapManifest?> LoadLocal(CancellationToken ct = default) => Task.FromResult(ReadLocal(clock()).Best);
 
     /// What this client is currently holding — the stored manifest, or the configured source
     /// behind it. Nothing proves the data is good, and surfaces that say so need the difference.
@@ -291,9 +291,10 @@ public sealed class BootstrapRepository(
         }
     }
 
-    private static SignedManifest? Read(Func<string> block)
+    private static SignedManifest? Read(Func<string?> block)
     {
-        try { return ApiJson.Decode<SignedManifest>(block()); }
+        // No seed configured reads as no seed, like an unreadable file.
+        try { return block() is { } text ? ApiJson.Decode<SignedManifest>(text) : null; }
         catch (Exception ex) when (ex is IOException or UnauthorizedAccessException or JsonException)
         {
             return null;

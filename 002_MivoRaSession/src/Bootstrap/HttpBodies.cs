@@ -6,7 +6,7 @@ namespace MivoRa.Session.Bootstrap;
 public static class HttpBodies
 {
     /// <summary>The body as UTF-8 text; an IOException once it runs past <paramref name="max"/> bytes.</summary>
-    public static async Task<string> ReadBounded(HttpContent content, int max, CancellationToken ct)
+    public static async Task<string> ReadBounded(this HttpContent content, int max, CancellationToken ct)
     {
         await using var stream = await content.ReadAsStreamAsync(ct);
         var buffer = new MemoryStream();

@@ -15,9 +15,9 @@ public static class ManifestVerifier
     public static readonly TimeSpan MaxLifetime = TimeSpan.FromDays(45);
     public static readonly TimeSpan MaxIssueSkew = TimeSpan.FromMinutes(10);
 
-    /// <summary>The candidate with the highest generation at or above <paramref name="floor"/> that has not expired at <paramref name="now"/> — or, with <paramref name="find"/>, whether it has expired or not; null when there is none.
+    /// <summary>The candidate with the highest generation at or above <paramref name="floor"/> that has not expired at <paramref name="now"/> — or, with <paramref name="current"/>, whether it has expired or not; null when there is none.
     /// The candidates are already authenticated, so no signature check happens here.</summary>
-    public static T Highest<T>(IEnumerable<T> candidates, DateTimeOffset now, long floor, Func<T, BootstrapManifest> manifest, bool find = false) where T : class
+    public static T Highest<T>(IEnumerable<T> candidates, DateTimeOffset now, long floor, Func<T, BootstrapManifest> manifest, bool current = false) where T : class
     {
         T? best = null;
         foreach (var candidate in candidates)
@@ -27,7 +27,7 @@ public static class ManifestVerifier
             // never win.
             if (m.Generation < floor) continue;
             // Expiry is exclusive: at exactly ExpiresAt the candidate is skipped.
-            if (!find && now >= m.ExpiresAt) continue;
+            if (!current && now >= m.ExpiresAt) continue;
             // Strictly greater, so among equal generations the first one seen is kept.
             if (best is null || m.Generation > manifest(best).Generation)
                 best = candidate;

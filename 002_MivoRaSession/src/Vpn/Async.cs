@@ -23,7 +23,7 @@ public static class Async
 
     // Caps how long one phase may take.  The body observes cancellation
     // through its own CancellationToken; nothing is abandoned in flight.
-    public static async Task<(bool Finished, T? Result)> WithTimeout<T>(
+    public static async Task<(bool completed, T? value)> WithTimeout<T>(
         TimeProvider time,
         long ms,
         Func<CancellationToken, Task<T>> body,
@@ -64,7 +64,7 @@ public static class Async
         {
             await body(current);
             return true;
-        }, ct)).Finished;
+        }, ct)).completed;
 
     // Monotonic millisecond clock.  The scale is applied in stages so the
     // product stays in range on a long-running device.

@@ -1,5 +1,4 @@
 using System.Net.Sockets;
-using MivoRa.Session.Identity;
 
 namespace MivoRa.Session.Vpn;
 

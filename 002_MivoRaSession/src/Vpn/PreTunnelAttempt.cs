@@ -164,7 +164,7 @@ public sealed class PreTunnelAttempt
                 ConnectionNotReadyException r => r.Unvouched
                     ? "manifest" : "server",
                 System.Text.Json.JsonException => "server",
-                ApiException { Code: "not_authenticated", RequestId: null } => null,
+                ApiException { Code: "unauthenticated", RequestId: null } => null,
                 ApiException { RequestId: not null, Status: >= 400 and <= 499 } => "policy",
                 ApiException => "server",
                 _ => null,

@@ -1,6 +1,5 @@
 using System.Linq;
 using MivoRa.Session.Bootstrap;
-using MivoRa.Session.Protocol;
 
 namespace MivoRa.Session.Vpn;
 
@@ -83,9 +82,45 @@ public sealed class TransportSupervisor : ITransportWatch
 
   private long Now => time.NowMs();
 
+  /// <paramref name="lease"/> is the leased roster; <paramref name="candidates"/> are the entries
+  /// the data plane runs for it, whose indices every callback takes. With no
+  /// <paramref name="visit"/> attempts are stored without one; with no <paramref name="pause"/>
+  /// waits run on <paramref name="time"/>.
+  public TransportSupervisor(IReadOnlyList<TransportEndpoint> lease, IReadOnlyList<TransportEndpoint> candidates,
+    TransportSelection p, TimeProvider time, Func<long> wallNow,
+    Func<int, long, CancellationToken, Task<Answer>> challenge, Func<int, int, CancellationToken, Task<Bulk>> bulk,
+    Func<int?, Task<bool>> activate, Func<int, CancellationToken, Task<Proof>> prove, TransportMemory memory,
+    Func<Task<string?>> networkKey, Func<Conditions> conditions,
+    Func<TransportReport, CancellationToken, Task<bool>> upload,
+    Func<IReadOnlyList<TransportEndpoint>, Task<IReadOnlyList<TransportEndpoint>?>> rebuild, CancellationToken probes,
+    Func<string>? visit, NetworkChanges changes, Func<long> proofTimeoutMs, Func<long, CancellationToken, Task>? pause)
+  {
+    Lease = lease;
+    this.candidates = candidates;
+    verified = new Answer?[candidates.Count];
+    this.p = p;
+    this.time = time;
+    this.wallNow = wallNow;
+    this.challenge = challenge;
+    this.bulk = bulk;
+    this.activate = activate;
+    this.prove = prove;
+    this.memory = memory;
+    this.networkKey = networkKey!;
+    this.conditions = conditions;
+    this.upload = upload;
+    this.rebuild = rebuild;
+    this.probes = probes;
+    this.visit = visit ?? (() => null!);
+    this.changes = changes;
+    this.proofTimeoutMs = proofTimeoutMs;
+    this.pause = pause ?? time.Delay;
+    Traffic = new TrafficWindow(p);
+  }
+
   public IReadOnlyList<TransportEndpoint> Lease { get; private set; }
   public int? Active { get; private set; }
-  public TrafficWindow Traffic { get; } = new();
+  public TrafficWindow Traffic { get; }
   private int? Current => chosen ?? Active ?? held;
   public TransportEndpoint? CurrentEntry =>
     Current is { } index ? candidates[index] : null;
@@ -210,11 +245,11 @@ public sealed class TransportSupervisor : ITransportWatch
     {
       if (answers.GetValueOrDefault(i)?.Usable != true) continue;
       // Held is reported whenever the new pick shares a hub with the old path, even when the lane
-      // changed; Switched means another hub.
+      // changed; Moved means another hub.
       var stayed = current is not null && Hub(i) == Hub(current.Value);
       Choose(i);
       if (i != current) memory.Switched(key!, false, p);
-      return stayed ? HoldCheck.Held : HoldCheck.Switched;
+      return stayed ? HoldCheck.Held : HoldCheck.Moved;
     }
     HoldCheck check;
     if (answers.Values.Any(a => a.Outcome == Outcome.Verified))
@@ -484,7 +519,7 @@ public sealed class TransportSupervisor : ITransportWatch
       // proof, so time remains for another race.
       var waitMs = outcomes.Contains(Outcome.UnknownSession) ? p.RaceTimeoutMs + proofTimeoutMs() : 0L;
       if (owed.Count > 0 &&
-          await FallBackNext(giveUp - waitMs) is { } served) return served;
+          await FallBackNext(giveUp - waitMs) is { } fellBack) return fellBack;
     }
     var detail = unanswered > 0 ? $"; egress_unanswered:{unanswered}" : "";
     // Reasons are checked by priority: interference first, then exit, then unreachable, and

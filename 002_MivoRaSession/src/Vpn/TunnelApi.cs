@@ -346,7 +346,7 @@ public sealed class TunnelApi(
             // Children are cancelled before the tasks are awaited, so slow queries cannot hold up
             // the return. Each task's own failure is swallowed because the outcome has already
             // been decided.
-            await Async.Stop(children);
+            Async.Stop(children);
             foreach (var task in tasks)
             {
                 try { await task; } catch { }

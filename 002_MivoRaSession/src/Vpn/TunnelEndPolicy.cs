@@ -3,23 +3,6 @@ namespace MivoRa.Session.Vpn;
 using System.Linq;
 
 /// <summary>
-/// Why the tunnel ended. Every transition is routed through <see cref="TunnelEndPolicy"/>.
-/// </summary>
-public enum TunnelEndReason
-{
-    UserDisconnected,
-    SessionEnded,
-    AccessEnded,
-    LeaseExpired,
-    Revoked,
-    ServersUnreachable,
-    NetworkInterference,
-    SessionNotReady,
-    ExitUnavailable,
-    Failed
-}
-
-/// <summary>
 /// Which kind of network block the servers are behind.
 /// </summary>
 public enum NetworkBlock

@@ -213,7 +213,7 @@ public sealed class TunnelMaintenance(
                         transport?.Forgive();
                         if (transport is not null && !await LivenessRestarting(transport, ct))
                             Settle(await TransportDown(transport, ct));
-                        else if (transport?.ExitState is ExitState.Prepared or ExitState.Degraded)
+                        else if (transport?.ExitState is ExitState.Unavailable or ExitState.Degraded)
                         {
                             // the exit itself is in question: recheck it soon rather than reconnect
                             exitSuspect = true;
@@ -338,9 +338,10 @@ public sealed class TunnelMaintenance(
         }
         // the earlier of the next scheduled ask and the answer's own end
         var due = f.EndsAt?.Subtract(wallNow()).TotalMilliseconds ?? FollowIntervalMs;
-        // A refreshed follow pushes the next ask six hours out, but never past the answer's own
-        // end; an end already passed gives a due of zero, so the next tick follows again.
-        followAt = Math.Min(f.Refreshed ? now() + FollowIntervalMs : followAt,
+        // A refreshed follow, or one whose time had come, pushes the next ask six hours out, but
+        // never past the answer's own end; an end already passed gives a due of zero, so the next
+        // tick follows again.
+        followAt = Math.Min(f.Refreshed || now() >= followAt ? now() + FollowIntervalMs : followAt,
             now() + Math.Max((long)Math.Floor(due), 0));
         var adopted = transport?.Adopt(f.Entries) ?? false;
         if (f.Failover)

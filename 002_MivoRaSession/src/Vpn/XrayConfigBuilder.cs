@@ -70,7 +70,7 @@ public static partial class XrayConfigBuilder
         Require(config.DnsServers.Count > 0 && config.DnsServers.All(IpLiteral().IsMatch), "dns_servers must be IP addresses");
         Require(candidates.Count > 0, "no candidates");
         // Null is allowed and means no candidate is active.
-        Require(active is null or (>= 0 and < candidates.Count), "active candidate out of range");
+        Require(active is null || (active >= 0 && active < candidates.Count), "active candidate out of range");
         // The main port and every probe port are range-checked together.
         foreach (var port in candidates.Select(c => c.Probe.Port).Append(socks.Port))
         {
