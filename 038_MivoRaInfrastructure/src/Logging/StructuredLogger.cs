@@ -1,0 +1,113 @@
+using System.Text.Json;
+using System.Text.Json.Serialization;
+
+using MivoRa.Logging.Contracts;
+
+namespace MivoRa.Logging
+{
+    /// <summary>
+    /// Writes each entry as one JSON line (time, level, category, message, exception) to the
+    /// configured file, so a multi-line stack trace still stays one entry.
+    /// </summary>
+    public class StructuredLogger : ILogger
+    {
+        private static readonly JsonSerializerOptions _json = new()
+        {
+            DefaultIgnoreCondition = JsonIgnoreCondition.WhenWritingNull,
+        };
+
+        private readonly ILoggerConfiguration _configuration;
+        private readonly Lock _file = new();
+
+        public StructuredLogger(ILoggerConfiguration configuration)
+        {
+            _configuration = configuration;
+        }
+
+        public void Info<TCategory>(string message) => Write<TCategory>("Info", message, null, 0);
+
+        public void Warn<TCategory>(string message, Exception? exception = null) =>
+            Write<TCategory>("Warn", message, exception, 0);
+
+        public void Error<TCategory>(string message, Exception? exception = null, int eventId = 0) =>
+            Write<TCategory>("Error", message, exception, eventId);
+
+        private void Write<TCategory>(string level, string message, Exception? exception, int eventId)
+        {
+            string line = JsonSerializer.Serialize(new Entry(DateTimeOffset.Now, level, typeof(TCategory).Name,
+                message, exception?.ToString(), eventId == 0 ? null : eventId), _json);
+            try
+            {
+                lock (_file)
+                {
+                    Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(_configuration.FilePath))!);
+                    File.AppendAllText(_configuration.FilePath, line + Environment.NewLine);
+                }
+            }
+            catch (Exception e) when (e is IOException or UnauthorizedAccessException)
+            {
+                // A log that cannot be written must not break the work being logged.
+            }
+        }
+
+        private sealed record Entry(
+            [property: JsonPropertyName("time")] DateTimeOffset Time,
+            [property: JsonPropertyName("level")] string Level,
+            [property: JsonPropertyName("category")] string Category,
+            [property: JsonPropertyName("message")] string Message,
+            [property: JsonPropertyName("exception")] string? Exception,
+            [property: JsonPropertyName("event_id")] int? EventId);
+    }
+
+    public class LoggerConfiguration : ILoggerConfiguration
+    {
+        public LoggerConfiguration(string filePath)
+        {
+            FilePath = filePath;
+        }
+
+        public string FilePath { get; }
+    }
+
+    /// <summary>
+    /// Only files with the configured file's extension, in its folder, are candidates; the file in
+    /// use is never removed.
+    /// </summary>
+    public class LogCleaner : ILogCleaner
+    {
+        public static readonly TimeSpan MaxAge = TimeSpan.FromDays(14);
+
+        private readonly ILoggerConfiguration _configuration;
+
+        public LogCleaner(ILoggerConfiguration configuration)
+        {
+            _configuration = configuration;
+        }
+
+        public void Clean()
+        {
+            string current = Path.GetFullPath(_configuration.FilePath);
+            var folder = new DirectoryInfo(Path.GetDirectoryName(current)!);
+            if (!folder.Exists)
+            {
+                return;
+            }
+
+            DateTime oldest = DateTime.UtcNow - MaxAge;
+            foreach (FileInfo file in folder.EnumerateFiles("*" + Path.GetExtension(current)))
+            {
+                if (file.FullName != current && file.LastWriteTimeUtc < oldest)
+                {
+                    try
+                    {
+                        file.Delete();
+                    }
+                    catch (Exception e) when (e is IOException or UnauthorizedAccessException)
+                    {
+                        // A file still held open elsewhere is left for the next clean.
+                    }
+                }
+            }
+        }
+    }
+}
