@@ -22,11 +22,6 @@ public sealed record LinkChallenge(
 }
 
 /// <summary>
-/// Where the coordinator is standing.
-/// </summary>
-public enum LinkSignInStep { Idle, Starting, Waiting, Expired, Failed }
-
-/// <summary>
 /// What the desktop screen binds. One record instead of loose members, so a
 /// step change and its code travel together.
 /// </summary>

@@ -19,7 +19,7 @@ public enum LinkSignInStep
     /// The link is up and waiting: the user has a code to give the link
     /// to this device.
     /// </summary>
-    Showing,
+    AwaitingApproval,
 
     /// <summary>
     /// The link was given up on (declined or expired): terminal. The
@@ -35,11 +35,11 @@ public enum LinkSignInStep
     Unavailable,
 
     /// <summary>
-    /// Offline / Cloudflare failure on any call: terminal. The "sign in
-    /// with an email" link stays where it was. Reentering the page still
-    /// only runs the flow once per visit, so nothing retries on its own.
+    /// Offline / Cloudflare failure: terminal when getting the link failed;
+    /// a failed check keeps the code on display and checks again. The
+    /// "sign in with an email" link stays where it was.
     /// </summary>
-    Offline,
+    Failed,
 
     /// <summary>
     /// The link was answered and the session handed to ILoginManager.

@@ -32,7 +32,7 @@ public partial class LinkSignInFlow : ILinkSignInFlow {
 		_logger            = logger;
 		_delay             = delay;
 
-		State = new(LinkSignInStep.IDLE);
+		State = new(LinkSignInStep.Idle);
 	}
 
 	/// <summary>How long a wait after a poll that could not run.</summary>
@@ -62,7 +62,7 @@ public partial class LinkSignInFlow : ILinkSignInFlow {
 			await RunAsync(running.Token);
 		} catch (OperationCanceledException) when (running.IsCancellationRequested) {
 			// The attempt was stopped, so the page goes back to its start; the server lets a code that was never approved expire on its own.
-			Update(new(LinkSignInStep.IDLE));
+			Update(new(LinkSignInStep.Idle));
 		} finally { Interlocked.CompareExchange(ref _running, null, running); }
 	}
 
@@ -99,8 +99,8 @@ public partial class LinkSignInFlow : ILinkSignInFlow {
 				// The server asked for a slower pace, so wait another interval and ask again.
 				continue;
 			} catch (ApiException e) when (e.Status == HttpStatusCode.Forbidden) {
-				Update(new(LinkSignInStep.DECLINED,
-				           message: e.Message));
+				Update(new(LinkSignInStep.Declined,
+				           ErrorText: e.Message));
 
 				// The server refused the code for good; its message is all that is left to show.
 				return true;
@@ -108,7 +108,7 @@ public partial class LinkSignInFlow : ILinkSignInFlow {
 				// A failure that may pass: say so, keep showing the code, and ask again after the next interval.
 				_logger.Warn<UserLog>("Sign in with your phone: the code could not be checked.", e);
 
-				Update(new(LinkSignInStep.UNREACHABLE,
+				Update(new(LinkSignInStep.Failed,
 				           code.UserCode,
 				           code.Url,
 				           null,
@@ -124,12 +124,12 @@ public partial class LinkSignInFlow : ILinkSignInFlow {
 					// The session goes to the authenticator; nothing of it is kept here.
 					await _userAuthenticator.SignInAsync(poll.Session);
 
-					Update(new(LinkSignInStep.DONE));
+					Update(new(LinkSignInStep.SignedIn));
 
 					return true;
 
 				case "declined":
-					Update(new(LinkSignInStep.DECLINED));
+					Update(new(LinkSignInStep.Declined));
 
 					return true;
 
@@ -140,9 +140,9 @@ public partial class LinkSignInFlow : ILinkSignInFlow {
 
 				default:
 					// Still pending, or an approval without a session: keep showing the code and wait again.
-					Update(new(LinkSignInStep.WAITING,
-					           userCode: code.UserCode,
-					           verificationUri: code.Url));
+					Update(new(LinkSignInStep.AwaitingApproval,
+					           UserCode: code.UserCode,
+					           Url: code.Url));
 
 					continue;
 			}

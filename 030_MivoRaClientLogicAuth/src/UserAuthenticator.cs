@@ -56,7 +56,7 @@ public class UserAuthenticator : IUserAuthenticator,
     private volatile bool _isServiceStateIn;
 
     public AuthenticationStatus AuthenticationStatus { get; private set; }
-    public bool IsLoggedIn => AuthenticationStatus == AuthenticationStatus.Authenticated;
+    public bool IsLoggedIn => AuthenticationStatus == AuthenticationStatus.LoggedIn;
     public bool? IsAutoLogin { get; private set; }
 
     public UserAuthenticator(
@@ -103,7 +103,7 @@ public class UserAuthenticator : IUserAuthenticator,
 
         // Only one caller can get 1 back from the Exchange, so the leftover tunnel is ended at
         // most once per launch.
-        if (AuthenticationStatus == AuthenticationStatus.NotAuthenticated &&
+        if (AuthenticationStatus == AuthenticationStatus.LoggedOut &&
             Interlocked.Exchange(ref _cutShortSignOut, 0) == 1)
         {
             _ = FinishCutShortSignOutAsync(message.ConnectionStatus != ConnectionStatus.Disconnected);
@@ -122,7 +122,7 @@ public class UserAuthenticator : IUserAuthenticator,
         if (tokens is null)
         {
             Reporting.Identify(deviceId: session.DeviceId?.ToString());
-            SetAuthenticationStatus(AuthenticationStatus.NotAuthenticated);
+            SetAuthenticationStatus(AuthenticationStatus.LoggedOut);
 
             if (hasSession && session.SigningOut)
             {
@@ -157,7 +157,7 @@ public class UserAuthenticator : IUserAuthenticator,
 
         // Authenticating is set before the old tunnel is ended, so that tunnel's disconnect
         // arrives while a sign-in is in progress.
-        SetAuthenticationStatus(AuthenticationStatus.Authenticating);
+        SetAuthenticationStatus(AuthenticationStatus.LoggingIn);
 
         if (!_connectionManager.IsDisconnected)
         {
@@ -187,7 +187,7 @@ public class UserAuthenticator : IUserAuthenticator,
         {
             // A repeat sign-out, or one that runs while another is in progress, returns here
             // without doing anything.
-            if (AuthenticationStatus is AuthenticationStatus.NotAuthenticated or AuthenticationStatus.LoggingOut)
+            if (AuthenticationStatus is AuthenticationStatus.LoggedOut or AuthenticationStatus.LoggingOut)
                 return;
             previous = AuthenticationStatus;
             AuthenticationStatus = AuthenticationStatus.LoggingOut;
@@ -202,7 +202,7 @@ public class UserAuthenticator : IUserAuthenticator,
             // A manual sign-out refuses to go ahead on an unreadable session, because that session
             // may still hold a refresh token that needs revoking. A server-initiated sign-out goes
             // ahead anyway.
-            if (!hasSession && reason == LogoutReason.Manual)
+            if (!hasSession && reason == LogoutReason.UserAction)
                 throw new SessionUnreadableException();
 
             // Tokens are dropped from disk before anything is torn down. If the process dies after
@@ -259,7 +259,7 @@ public class UserAuthenticator : IUserAuthenticator,
             step = "the server's logout";
             // Uses the tokens read before they were cleared on disk. This runs even when the
             // disconnect timed out.
-            if (reason == LogoutReason.Manual && stored.Tokens is { } tokens)
+            if (reason == LogoutReason.UserAction && stored.Tokens is { } tokens)
                 await _api.LogoutAsync(tokens);
         }
         catch (Exception exception)
@@ -278,7 +278,7 @@ public class UserAuthenticator : IUserAuthenticator,
             _logger.Info<UserLog>($"Signed out ({reason}).");
             _settings.UserId = null;
             IsAutoLogin = null;
-            SetAuthenticationStatus(AuthenticationStatus.NotAuthenticated);
+            SetAuthenticationStatus(AuthenticationStatus.LoggedOut);
             _eventMessageSender.Send(new LoggedOutMessage { Reason = reason });
         }
     }
@@ -288,7 +288,7 @@ public class UserAuthenticator : IUserAuthenticator,
         Reporting.Identify(tokens.AccountId.ToString(), deviceId: tokens.DeviceId.ToString());
         _settings.UserId = tokens.AccountId.ToString();
         IsAutoLogin = isAutoLogin;
-        SetAuthenticationStatus(AuthenticationStatus.Authenticated);
+        SetAuthenticationStatus(AuthenticationStatus.LoggedIn);
         _eventMessageSender.Send(new LoggedInMessage { IsAutoLogin = isAutoLogin });
     }
 

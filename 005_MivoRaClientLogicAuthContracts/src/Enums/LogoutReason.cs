@@ -7,4 +7,6 @@ public enum LogoutReason
 {
     UserAction,
     SessionExpired,
+    SignedOutByServer,
+    TokenRejected,
 }

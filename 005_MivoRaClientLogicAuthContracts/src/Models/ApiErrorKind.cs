@@ -14,4 +14,6 @@ public enum ApiErrorKind
     RateLimited,
     Unavailable,
     UpdateRequired,
+    Conflict,
+    CapacityExhausted,
 }

@@ -47,6 +47,8 @@ public class ApiException(HttpStatusCode status, string code, string message,
         "rate_limited"        => ApiErrorKind.RateLimited,
         "unavailable"         => ApiErrorKind.Unavailable,
         "update_required"     => ApiErrorKind.UpdateRequired,
+        "conflict"            => ApiErrorKind.Conflict,
+        "capacity_exhausted"  => ApiErrorKind.CapacityExhausted,
         _                     => ApiErrorKind.Other,
     };
 

@@ -55,7 +55,7 @@ public class AccountService :
                 Email: account.Email?.Address,
                 HasAccess: account.HasAccess,
                 AccessUntil: account.HasAccess ? account.AccessUntil : null,
-                CurrentPlan: account.CurrentPlan);
+                Plan: account.CurrentPlan);
 
             var tokens = sessions.Load().Tokens;
             if (tokens is not null)
@@ -70,7 +70,7 @@ public class AccountService :
             // account.
             eventMessageSender.Send<AccountChangedMessage>(new AccountChangedMessage());
         }
-        catch (ApiException ex) when (ex.Kind == ApiErrorKind.Unauthorized)
+        catch (ApiException ex) when (ex.Kind == ApiErrorKind.Unauthenticated)
         {
             // A rejected session signs the user out instead of leaving a stale account in place.
             await authenticator.LogoutAsync(LogoutReason.TokenRejected);

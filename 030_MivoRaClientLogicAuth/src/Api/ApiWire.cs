@@ -2,6 +2,7 @@ using System.Net.Http.Json;
 using System.Text.Json;
 using MivoRa.Client.Logic.Auth.Contracts.Models;
 using MivoRa.Session;
+using ApiException = MivoRa.Client.Logic.Auth.Contracts.Models.ApiException;
 
 namespace MivoRa.Client.Logic.Auth.Api;
 

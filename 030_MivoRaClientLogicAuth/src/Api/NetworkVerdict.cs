@@ -10,4 +10,7 @@ public enum NetworkVerdict
     Blocked,
     CaptivePortal,
     Clock,
+
+    /// <summary>No verdict reached.</summary>
+    None,
 }

@@ -43,7 +43,7 @@ public class CatalogService(ApiClient api, IServersLoader servers, ILogger logge
         Current = catalog;
 
         // Served tunnel settings with problems are not adopted; the current attempt timeout stays.
-        if (catalog.Tunnel?.Problems().Count == 0)
+        if (catalog.Tunnel?.Problems(catalog.TransportSelection?.GiveUpMs).Count == 0)
             api.AttemptTimeoutMs = catalog.Tunnel.ApiAttemptTimeoutMs;
 
         // Countries are replaced as a whole from the catalog; a catalog with an empty list leaves

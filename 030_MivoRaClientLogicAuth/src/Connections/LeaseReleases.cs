@@ -7,6 +7,7 @@ using MivoRa.Client.Logic.Auth.Sessions;
 using MivoRa.Client.Logic.Connection.Contracts.RequestCreators;
 using MivoRa.Observability;
 using MivoRa.Session;
+using ApiException = MivoRa.Client.Logic.Auth.Contracts.Models.ApiException;
 using MivoRa.Session.Bootstrap;
 using MivoRa.Session.Vpn;
 

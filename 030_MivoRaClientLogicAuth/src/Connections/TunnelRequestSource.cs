@@ -6,6 +6,7 @@ using MivoRa.Client.Logic.Connection.Contracts.Enums;
 using MivoRa.Client.Logic.Connection.Contracts.RequestCreators;
 using MivoRa.Observability;
 using MivoRa.Session;
+using ApiException = MivoRa.Client.Logic.Auth.Contracts.Models.ApiException;
 using MivoRa.Session.Bootstrap;
 using MivoRa.Session.Vpn;
 using Sentry;
@@ -58,7 +59,7 @@ public sealed class TunnelRequestSource : ITunnelRequestSource
      private async Task<TunnelRequest> CreateLeaseAsync(string? exitCountryCode, CancellationToken cancellationToken)
      {
           // A missing session fails before any lease is created, so there is nothing to release.
-          string device = (SessionStoreReads.Readable(sessions).Tokens ?? throw ApiException.NotSignedIn()).DeviceId;
+          string device = (SessionStoreReads.Readable(sessions).Tokens ?? throw ApiException.NotSignedIn()).DeviceId.ToString();
           // The cached catalog is used when present; otherwise it is refreshed once.
           Catalog catalog = catalogs.Current ?? await catalogs.RefreshAsync(cancellationToken);
           // An explicit country wins over the catalog's quick-connect suggestion. With neither,
@@ -168,7 +169,7 @@ public sealed class TunnelRequestSource : ITunnelRequestSource
           {
                ApiErrorKind.UpdateRequired => VpnError.UpdateRequired, ApiErrorKind.Conflict => VpnError.Conflict,
                ApiErrorKind.CapacityExhausted or ApiErrorKind.RateLimited => VpnError.CapacityExhausted,
-               ApiErrorKind.ServerUnavailable => VpnError.ServerUnavailable,
+               ApiErrorKind.Unavailable => VpnError.ServerUnavailable,
                ApiErrorKind.CountryUnavailable => VpnError.NoServer,
                _ => api.Code.Length == 0 ? VpnError.Api : VpnError.Server,
           } , api.Message, api),

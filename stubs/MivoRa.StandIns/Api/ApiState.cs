@@ -1,0 +1,112 @@
+// Stands in for the product's API server's data: accounts, tokens, sign-in challenges and links,
+// the catalog and the connection leases. Kept apart from the host, so a restarted server keeps it.
+using System.Security.Cryptography;
+using MivoRa.Session;
+
+namespace MivoRa.StandIns.Api;
+
+public sealed record Account(Guid Id, string Email)
+{
+    public bool HasAccess { get; set; } = true;
+    public DateTimeOffset? AccessUntil { get; set; } = DateTimeOffset.UtcNow.AddDays(30);
+    public string Plan { get; set; } = "monthly";
+}
+
+/// <summary>What a token grants: the account, the device, and until when.</summary>
+public sealed record Grant(Account Account, Guid DeviceId, DateTimeOffset ExpiresAt, string Lineage);
+
+public sealed record EmailChallenge(string Email, string Code, DateTimeOffset ExpiresAt)
+{
+    public int Refused { get; set; }
+}
+
+public sealed record Link(string UserCode, string PollSecret, DateTimeOffset ExpiresAt, Guid DeviceId)
+{
+    /// <summary>"pending", "approved" (with the account), "declined", or "taken" once the tokens went out.</summary>
+    public string Status { get; set; } = "pending";
+    public Account? Approver { get; set; }
+}
+
+public sealed record Lease(string Id, Account Account, TunnelConfiguration Config, DateTimeOffset CreatedAt)
+{
+    public string State { get; set; } = "pending";
+    public string? End { get; set; }
+    public string? Failure { get; set; }
+}
+
+public sealed class ApiState
+{
+    public Lock Gate { get; } = new();
+
+    /// <summary>The exit countries and whether each takes connections now.</summary>
+    public Dictionary<string, string> Countries { get; } = new() { ["de"] = "available", ["nl"] = "available", ["fr"] = "unavailable" };
+
+    /// <summary>Each country's endpoints, all listed in the signed manifest.</summary>
+    public Dictionary<string, List<TransportEndpoint>> Endpoints { get; } = new();
+
+    /// <summary>Endpoints served in a country's connections that the manifest does not list.</summary>
+    public Dictionary<string, List<TransportEndpoint>> Unlisted { get; } = new();
+
+    public ValueList<string> DnsServers { get; } = ["127.0.0.1"];
+
+    /// <summary>The oldest client version the catalog still serves; none when null.</summary>
+    public string? MinVersion { get; set; }
+
+    public TimeSpan ResendAfter { get; set; } = TimeSpan.FromSeconds(60);
+    public TimeSpan CodeLifetime { get; set; } = TimeSpan.FromMinutes(10);
+    public TimeSpan LinkLifetime { get; set; } = TimeSpan.FromMinutes(10);
+    public int LinkIntervalSeconds { get; set; } = 5;
+    public TimeSpan AccessLifetime { get; set; } = TimeSpan.FromHours(1);
+    public TimeSpan Activation { get; set; } = TimeSpan.FromMilliseconds(500);
+    public TimeSpan LeaseLifetime { get; set; } = TimeSpan.FromHours(1);
+
+    public Dictionary<string, Account> Accounts { get; } = new(StringComparer.OrdinalIgnoreCase);
+    public Dictionary<string, Grant> AccessTokens { get; } = new();
+    public Dictionary<string, Grant> RefreshTokens { get; } = new();
+    public Dictionary<Guid, EmailChallenge> Challenges { get; } = new();
+    public Dictionary<string, DateTimeOffset> LastCodeSent { get; } = new(StringComparer.OrdinalIgnoreCase);
+    public Dictionary<string, Link> Links { get; } = new();
+    public Dictionary<string, Lease> Connections { get; } = new();
+    public Dictionary<string, string> IdempotencyKeys { get; } = new();
+
+    public ApiState()
+    {
+        foreach (string country in Countries.Keys)
+        {
+            Endpoints[country] = [new TransportEndpoint($"{country}-reality-1", "reality", "127.0.0.1", 443, "standin.invalid",
+                serverPublicKey: Random(32), shortId: Convert.ToHexStringLower(RandomNumberGenerator.GetBytes(8)))];
+        }
+    }
+
+    public Account AccountFor(string email)
+    {
+        if (!Accounts.TryGetValue(email, out Account? account))
+            Accounts[email] = account = new Account(Guid.NewGuid(), email);
+        return account;
+    }
+
+    /// <summary>A fresh access and refresh token for the device, of a new lineage or the one refreshed.</summary>
+    public (string Access, string Refresh, Grant Grant) Issue(Account account, Guid deviceId, string? lineage = null)
+    {
+        Grant grant = new(account, deviceId, DateTimeOffset.UtcNow + AccessLifetime, lineage ?? Random(16));
+        string access = Random(32), refresh = Random(32);
+        AccessTokens[access] = grant;
+        RefreshTokens[refresh] = grant;
+        return (access, refresh, grant);
+    }
+
+    /// <summary>Ends a token lineage: every access and refresh token of it stops working.</summary>
+    public void Revoke(string lineage)
+    {
+        foreach (var token in AccessTokens.Where(t => t.Value.Lineage == lineage).Select(t => t.Key).ToList())
+            AccessTokens.Remove(token);
+        foreach (var token in RefreshTokens.Where(t => t.Value.Lineage == lineage).Select(t => t.Key).ToList())
+            RefreshTokens.Remove(token);
+    }
+
+    public static string Random(int bytes) =>
+        Convert.ToBase64String(RandomNumberGenerator.GetBytes(bytes)).TrimEnd('=').Replace('+', '-').Replace('/', '_');
+
+    public static string Digits(int length) =>
+        string.Concat(Enumerable.Range(0, length).Select(_ => (char)('0' + RandomNumberGenerator.GetInt32(10))));
+}
