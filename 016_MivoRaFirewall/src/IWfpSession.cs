@@ -2,22 +2,6 @@ using System;
 
 namespace MivoRa.Firewall;
 
-public enum FilterAction
-{
-    Permit,
-    Block,
-}
-
-public enum FilterLayer
-{
-    ConnectV4,
-    ConnectV6,
-    BindV4,
-    BindV6,
-    ListenV4,
-    ListenV6,
-}
-
 internal interface IWfpSession : IDisposable
 {
     void Begin();

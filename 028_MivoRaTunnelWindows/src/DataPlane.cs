@@ -29,7 +29,7 @@ public sealed class DataPlane
     private (int Code, string Tail)? hevEarlyExit;
     public const long HevReadyMs = 10_000;
     public const long LinkPollMs = 50;
-    private (long Tx, long Rx, long Discarded) counted;
+    private (long Received, long Packets, long Sent) counted;
     public string? LastFailure { get; private set; }
     public string StartStages { get; private set; } = "";
     public IReadOnlyList<Candidate> Candidates { get; private set; } = Array.Empty<Candidate>();
@@ -48,7 +48,7 @@ public sealed class DataPlane
             os.Listeners,
             time,
             os.XrayPath,
-            (code, tail) => ended(TunnelEndReason.ProcessExit, $"xray exited {code}: {tail}")
+            (code, tail) => ended(TunnelEndReason.Failed, $"xray exited {code}: {tail}")
         );
         adapter = os.Adapter;
         routes = new Routes(os.Ip, os.Journal);
@@ -108,7 +108,7 @@ public sealed class DataPlane
             // Clearing config lets Start be called again, since nothing has been started yet.
             config = null;
             return new DataPlaneFailure(
-                TunnelEndReason.EndpointsFailed,
+                TunnelEndReason.ServersUnreachable,
                 $"no usable endpoint: {string.Join("; ", failures)}");
         }
 
@@ -160,7 +160,7 @@ public sealed class DataPlane
                         // While the link wait runs, a hev exit is only recorded so that HevLinkUp
                         // throws it as a setup failure; after that it ends the tunnel.
                         if (hevStarting) hevEarlyExit = (code, safe);
-                        else ended(TunnelEndReason.ProcessExit, $"hev exited {code}: {safe}");
+                        else ended(TunnelEndReason.Failed, $"hev exited {code}: {safe}");
                     });
                     Stage("hev started");
                     try
@@ -177,7 +177,7 @@ public sealed class DataPlane
             {
                 var why = LastFailure;
                 await Stop();
-                return new DataPlaneFailure(TunnelEndReason.EndpointsFailed, "xray: " + why);
+                return new DataPlaneFailure(TunnelEndReason.ServersUnreachable, "xray: " + why);
             }
             return null;
         }
@@ -192,7 +192,7 @@ public sealed class DataPlane
         {
             await Stop();
             return new DataPlaneFailure(
-                TunnelEndReason.ProcessExit,
+                TunnelEndReason.Failed,
                 $"tunnel setup: {exception.Message} [{StartStages}]");
         }
     }
@@ -354,12 +354,12 @@ public sealed class DataPlane
 
     public void NetworkChanged() => routes.Rehome();
 
-    public (long Tx, long Rx, long Discarded) Counters()
+    public (long Received, long Packets, long Sent) Counters()
     {
         // A LUID of 0 means the adapter is not up and there is no baseline to subtract.
         if (adapter.Luid == 0) return (0, 0, 0);
         var now = os.Ip.Counters(WintunAdapter.Id);
-        return (now.Tx - counted.Tx, now.Rx - counted.Rx, now.Discarded - counted.Discarded);
+        return (now.Received - counted.Received, now.Packets - counted.Packets, now.Sent - counted.Sent);
     }
 
     /// <summary>Stops hev, xray, the routes and the adapter, in that order.</summary>

@@ -46,7 +46,7 @@ public sealed class HevProcess : IHevRuntime
     /// <summary>
     /// Null once the exit task has completed, so a finished helper never reports as running.
     /// </summary>
-    public (int Id, Task Exited)? Running => process is { Exited.IsCompleted: false } p
+    public (int Pid, Task Exit)? Running => process is { Exited.IsCompleted: false } p
         ? (p.Id, p.Exited)
         : null;
 

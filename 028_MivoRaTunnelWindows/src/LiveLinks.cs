@@ -12,6 +12,24 @@ public sealed class LiveLinks(SessionLinkContext c, TunnelApi api, Func<int, lon
     const string Physical = "physical";
     static readonly TunnelApiAddresses Known = new();
 
+    /// <summary>
+    /// Wires the links from the context: its API and hub probe, with the API's two clients, one
+    /// through the tunnel and one bound to the physical network.
+    /// </summary>
+    public LiveLinks(SessionLinkContext c, IPhysicalNetwork physical, string clientHeader, Func<SocketsHttpHandler> handler)
+        : this(c, physical, new TunnelApi(() => c.Request.ApiUrls, c.Request.Configuration.SessionId, c.Request.Configuration.RenewalToken,
+            clientHeader, () => Async.NowMs(c.Time), () => c.Settings, c.Time, c.RecordFailure),
+            new HubProbe(c.Request.Configuration.SessionId, c.Request.Configuration.CredentialId), handler)
+    {
+    }
+
+    LiveLinks(SessionLinkContext c, IPhysicalNetwork physical, TunnelApi api, HubProbe probe, Func<SocketsHttpHandler> handler)
+        : this(c, api, c.Plane.Challenge(probe), c.Plane.Bulk(probe, c.Selection.BulkTimeLimitMs),
+            c.Plane.Prove(api, c.Request.Configuration.CountryCode, c.TraceCountries),
+            Client(handler(), Plain), Client(handler(), (target, ct) => physical.Connect(target, c.Plane.TunnelLuid, ct)), physical)
+    {
+    }
+
     public Task<Answer> Challenge(int candidate, long timeoutMs, CancellationToken ct) => challenge(candidate, timeoutMs, ct);
     public Task<Bulk> Bulk(int candidate, int bytes, CancellationToken ct) => bulk(candidate, bytes, ct);
     public Task<Proof> Prove(int candidate, CancellationToken ct) => prove(candidate, ct);
@@ -51,7 +69,7 @@ public sealed class LiveLinks(SessionLinkContext c, TunnelApi api, Func<int, lon
     /// The handler never resolves names itself: it connects only to addresses that Known already
     /// holds and fails when a host has none.
     /// </summary>
-    HttpClient Client(SocketsHttpHandler handler, Func<IPEndPoint, CancellationToken, Task<Stream>> connect)
+    static HttpClient Client(SocketsHttpHandler handler, Func<IPEndPoint, CancellationToken, Task<Stream>> connect)
     {
         handler.UseProxy = false;
         handler.AllowAutoRedirect = false;

@@ -116,7 +116,7 @@ namespace MivoRa.Tunnel.Windows
             }
             catch (Exception e)
             {
-                down = (TunnelEndReason.StartFailed, $"tunnel start: {e.Message}; {lastFailure}");
+                down = (TunnelEndReason.Failed, $"tunnel start: {e.Message}; {lastFailure}");
             }
 
             if (down is not null)
@@ -175,7 +175,7 @@ namespace MivoRa.Tunnel.Windows
             if (TunnelEndPolicy.Refusal(request, begun) is { } refusal)
             {
                 StartResult = refusal.Result;
-                return (TunnelEndReason.StartFailed, refusal.Diagnostic);
+                return (TunnelEndReason.Failed, refusal.Diagnostic);
             }
 
             // A stored selection is used when none is served. Fail receives parse problems as
@@ -185,7 +185,7 @@ namespace MivoRa.Tunnel.Windows
             if (selection is null)
             {
                 StartResult = "missing_configuration";
-                return (TunnelEndReason.StartFailed, "no valid transport selection parameters (none served, none stored)");
+                return (TunnelEndReason.Failed, "no valid transport selection parameters (none served, none stored)");
             }
             var settings = TunnelSettings.Resolve(request.Tunnel, Stored(TunnelFile), selection.GiveUpMs,
                 json => Store(TunnelFile, json), Fail);
@@ -368,10 +368,10 @@ namespace MivoRa.Tunnel.Windows
 
             // Fixed priority when several are pending: a network change first, then a stall, then
             // a manifest offer. Each check consumes at most one item.
-            if (changes.Events.Reader.TryRead(out bool _)) return Wake.Changed;
-            if (stalls.Reader.TryRead(out bool _)) return Wake.Stalled;
-            if (manifests.Reader.TryRead(out bool _)) return Wake.Offered;
-            return Wake.Idle;
+            if (changes.Events.Reader.TryRead(out bool _)) return Wake.NetworkChanged;
+            if (stalls.Reader.TryRead(out bool _)) return Wake.Stall;
+            if (manifests.Reader.TryRead(out bool _)) return Wake.Manifest;
+            return Wake.Timeout;
         }
 
         async Task<bool> Route(int? candidate)

@@ -19,7 +19,7 @@ using MivoRa.Firewall;
 using MivoRa.Session;
 using MivoRa.Tunnel;
 using Microsoft.Win32.SafeHandles;
-using Vpn = MivoRa.Session.Vpn;
+using SessionVpn = MivoRa.Session.Vpn;
 
 namespace MivoRa.Tunnel.Windows;
 
@@ -92,7 +92,7 @@ public interface IIpHelper
     /// outcome.
     /// </summary>
     bool DeleteRoute(Route route);
-    (long Sent, long Received, long Drops) Counters(Guid interfaceId);
+    (long Received, long Packets, long Sent) Counters(Guid interfaceId);
     bool LinkUp(Guid interfaceId);
     bool Present(Guid interfaceId);
 }
@@ -104,21 +104,21 @@ public interface IPhysicalNetwork
     /// </summary>
     Task<IPAddress> Resolve(string host, ulong tunnel, CancellationToken ct);
     Task<Stream> Connect(IPEndPoint target, ulong tunnel, CancellationToken ct);
-    Vpn.Access<ulong> Current(ulong tunnel);
+    SessionVpn.Access<ulong> Current(ulong tunnel);
 }
 
 public interface ISessionLinks
 {
-    Task<Vpn.Answer> Challenge(int candidate, long timeoutMs, CancellationToken ct);
-    Task<Vpn.Bulk> Bulk(int candidate, int bytes, CancellationToken ct);
-    Task<Vpn.Proof> Prove(int candidate, CancellationToken ct);
-    Task<Vpn.Trace> Trace(string entryId, CancellationToken ct);
+    Task<SessionVpn.Answer> Challenge(int candidate, long timeoutMs, CancellationToken ct);
+    Task<SessionVpn.Bulk> Bulk(int candidate, int bytes, CancellationToken ct);
+    Task<SessionVpn.Proof> Prove(int candidate, CancellationToken ct);
+    Task<SessionVpn.Trace> Trace(string entryId, CancellationToken ct);
     /// <summary>
     /// The flag chooses whether the request travels through the tunnel or over the physical
     /// network.
     /// </summary>
-    Task<Vpn.Renewal> Renew(bool throughTunnel, CancellationToken ct);
-    Task<bool> Report(Vpn.TransportReport report, bool throughTunnel, CancellationToken ct);
+    Task<SessionVpn.Renewal> Renew(bool throughTunnel, CancellationToken ct);
+    Task<bool> Report(SessionVpn.TransportReport report, bool throughTunnel, CancellationToken ct);
     Task<string> NetworkTag(CancellationToken ct);
     Task<IReadOnlyList<IPAddress>> ResolveApi(CancellationToken ct);
 }

@@ -15,32 +15,31 @@ public static class TunnelErrors
     {
         return reason switch
         {
-            TunnelEndReason.UserRequested        => VpnError.None,
-            TunnelEndReason.Timeout              => VpnError.ConnectionTimedOut,
-            TunnelEndReason.Declined             => VpnError.GeneralError,
-            TunnelEndReason.AllTokensExhausted   => VpnError.PreSharedKeyProblem,
-            TunnelEndReason.HandshakeFailed      => VpnError.ConnectionError,
-            TunnelEndReason.TunnelLost           => egressUnanswered > 0 ? VpnError.TunnelServerCommunicationLost : VpnError.InternetConnectionDown,
-            TunnelEndReason.LinkProtocolProblem  => VpnError.ApiVersionError,
-            TunnelEndReason.SystemError          => VpnError.UserModeApiSystemException,
-            TunnelEndReason.KernelModeApiFailure => VpnError.KernelModeApiException,
-            TunnelEndReason.SystemNetworkChanged => VpnError.ServerNetworkReset,
+            TunnelEndReason.UserDisconnected     => VpnError.None,
+            TunnelEndReason.LeaseExpired         => VpnError.ConnectionTimedOut,
+            TunnelEndReason.SessionEnded         => VpnError.GeneralError,
+            TunnelEndReason.AccessEnded or TunnelEndReason.Revoked => VpnError.PreSharedKeyProblem,
+            TunnelEndReason.ExitUnavailable      => VpnError.ConnectionError,
+            TunnelEndReason.ServersUnreachable   => egressUnanswered > 0 ? VpnError.TunnelServerCommunicationLost : VpnError.InternetConnectionDown,
+            TunnelEndReason.NetworkInterference  => VpnError.NetworkBlocked,
+            TunnelEndReason.SessionNotReady      => VpnError.NotReady,
+            TunnelEndReason.Failed               => VpnError.GeneralError,
             _ => throw new ArgumentOutOfRangeException(nameof(reason), reason, "every end reason has its own error"),
         };
     }
 
     /// <summary>
-    /// Disconnecting shows as a paused connection. An unknown phase throws.
+    /// Disconnecting shows as a paused connection, reconnecting as connecting; a failed tunnel is
+    /// not connected (its error says why). An unknown phase throws.
     /// </summary>
     public static VpnStatus Status(ConnectionPhase phase)
     {
         return phase switch
         {
-            ConnectionPhase.Connecting => VpnStatus.Connecting,
+            ConnectionPhase.Connecting or ConnectionPhase.Reconnecting => VpnStatus.Connecting,
             ConnectionPhase.Connected => VpnStatus.FullyConnected,
             ConnectionPhase.Disconnecting => VpnStatus.PauseConnection,
-            ConnectionPhase.DisconnectFailed => VpnStatus.DisconnectionFailed,
-            ConnectionPhase.Idle or ConnectionPhase.Disconnected => VpnStatus.NotConnected,
+            ConnectionPhase.Failed or ConnectionPhase.Disconnected => VpnStatus.NotConnected,
             _ => throw new ArgumentOutOfRangeException(nameof(phase), phase, null),
         };
     }

@@ -97,7 +97,7 @@ public sealed class WindowsVpnConnection : IVpnConnection, IDisposable
             return null;
 
         await session.StopAsync();
-        return Ended(session, session.Configuration, TunnelEndReason.UserRequested);
+        return Ended(session, session.Configuration, TunnelEndReason.UserDisconnected);
     }
 
     public async IAsyncEnumerable<VpnState> ObserveStatesAsync([EnumeratorCancellation] CancellationToken cancellationToken)

@@ -3,9 +3,9 @@ using MivoRa.Vpn.NRPT;
 
 namespace MivoRa.Vpn.Config;
 
-public class Module
+public class Module : global::Autofac.Module
 {
-    public void Load(ContainerBuilder builder)
+    protected override void Load(ContainerBuilder builder)
     {
         // One wrapper instance is shared by every resolve in the container.
         builder.RegisterType<NrptWrapper>().AsImplementedInterfaces().SingleInstance();

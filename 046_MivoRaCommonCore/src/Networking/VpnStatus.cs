@@ -1,0 +1,10 @@
+namespace MivoRa.Common.Core.Networking;
+
+/// <summary>The service's connection status as the client sees it (027 TunnelErrors.Status).</summary>
+public enum VpnStatus
+{
+    NotConnected,
+    Connecting,
+    FullyConnected,
+    PauseConnection,
+}

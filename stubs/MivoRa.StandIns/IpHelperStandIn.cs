@@ -1,0 +1,44 @@
+// Stands in for the IP Helper API (iphlpapi.dll) under Routes and the adapter: it keeps the
+// routes, addresses and resolvers it is told. The physical default is the first default route (/0)
+// of the family that is not on the tunnel.
+using System.Net;
+using System.Net.Sockets;
+using MivoRa.Tunnel.Windows;
+
+namespace MivoRa.StandIns;
+
+public sealed class IpHelperStandIn : IIpHelper
+{
+    private readonly object gate = new();
+    private readonly List<Route> routes = [];
+    private readonly HashSet<(ulong, IPAddress)> addresses = [];
+    private readonly Dictionary<Guid, IReadOnlyList<IPAddress>> dns = [];
+
+    public IReadOnlyList<Route> Routes { get { lock (gate) return [.. routes]; } }
+    /// <summary>Adapters whose link is up, with their counters (received bytes, packets, sent bytes).</summary>
+    public Dictionary<Guid, (long Received, long Packets, long Sent)> Links { get; } = [];
+
+    public void AddAddress(ulong luid, IPAddress address, int prefixLength) { lock (gate) addresses.Add((luid, address)); }
+    public void DeleteAddress(ulong luid, IPAddress address) { lock (gate) addresses.Remove((luid, address)); }
+    public void SetInterface(ulong luid, AddressFamily family, int mtu, int metric) { }
+    public void SetDns(Guid interfaceId, IReadOnlyList<IPAddress> servers) { lock (gate) dns[interfaceId] = servers; }
+
+    public PhysicalRoute PhysicalDefault(AddressFamily family, ulong tunnel)
+    {
+        lock (gate)
+            return routes.Where(r => r.PrefixLength == 0 && r.Luid != tunnel && r.Destination.AddressFamily == family)
+                .Select(r => new PhysicalRoute(r.Luid, r.NextHop)).FirstOrDefault()!;
+    }
+
+    public void AddRoute(Route route)
+    {
+        lock (gate)
+            if (!routes.Contains(route)) routes.Add(route);
+    }
+
+    public bool DeleteRoute(Route route) { lock (gate) return routes.Remove(route); }
+
+    public (long Received, long Packets, long Sent) Counters(Guid interfaceId) { lock (gate) return Links.GetValueOrDefault(interfaceId); }
+    public bool LinkUp(Guid interfaceId) { lock (gate) return Links.ContainsKey(interfaceId); }
+    public bool Present(Guid interfaceId) => LinkUp(interfaceId);
+}
