@@ -9,6 +9,7 @@ using MivoRa.Client.Logic.Auth.Contracts.Models;
 using MivoRa.Client.Logic.Auth.Sessions;
 using MivoRa.Client.Logic.Connection.Contracts;
 using MivoRa.Client.Logic.Connection.Contracts.Enums;
+using MivoRa.Common.Core.Networking;
 using MivoRa.Client.Logic.Connection.Contracts.Messages;
 using MivoRa.Client.Settings.Contracts;
 using MivoRa.Logging.Contracts;

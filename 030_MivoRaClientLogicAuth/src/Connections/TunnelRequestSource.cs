@@ -3,6 +3,7 @@ using MivoRa.Client.Logic.Auth.Contracts.Models;
 using MivoRa.Client.Logic.Auth.Sessions;
 using MivoRa.Client.Logic.Connection.Contracts;
 using MivoRa.Client.Logic.Connection.Contracts.Enums;
+using MivoRa.Common.Core.Networking;
 using MivoRa.Client.Logic.Connection.Contracts.RequestCreators;
 using MivoRa.Observability;
 using MivoRa.Session;
