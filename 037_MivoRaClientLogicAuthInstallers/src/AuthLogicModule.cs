@@ -56,8 +56,8 @@ public class AuthLogicModule : Module
             // when reachability is first asked, not while this registration runs.
             var connections = c.Resolve<Lazy<IConnectionManager>>();
             return new ApiReach(
-                IsNetworkAvailable: NetworkInterface.GetIsNetworkAvailable,
-                HasTunnelRoute: () =>
+                online: NetworkInterface.GetIsNetworkAvailable,
+                idle: () =>
                 {
                     var manager = connections.Value;
                     // A connection manager that is still preparing or connecting counts as having
@@ -65,7 +65,7 @@ public class AuthLogicModule : Module
                     // passes this check.
                     return manager is not null && !manager.IsPreparing && !manager.IsConnecting && manager.TunnelRoute == TunnelRoute.None;
                 },
-                Internet: c.ResolveOptional<IInternetReference>());
+                reference: c.ResolveOptional<IInternetReference>());
         }).AsSelf().SingleInstance();
         builder.Register(c =>
         {

@@ -1,0 +1,90 @@
+using Autofac;
+using CommunityToolkit.Mvvm.Messaging;
+using MivoRa.Client;
+using MivoRa.Client.Localization.Contracts;
+using MivoRa.Client.Logic.Auth.Sessions;
+using MivoRa.Configurations.Contracts;
+using MivoRa.Configurations.Contracts.Entities;
+using MivoRa.Configurations.Defaults;
+using MivoRa.StandIns.Api;
+using MivoRa.StandIns.Dpapi;
+
+namespace MivoRa.Tests.ClientLogic;
+
+/// The API stand-in hosted in this process on a free port, and client containers built by the
+/// client's own ClientContainer against it, each over a storage folder of its own or a shared one.
+sealed class StandInWorld : IAsyncDisposable
+{
+    public readonly string Root = Directory.CreateTempSubdirectory("client").FullName;
+    public readonly List<string> Log = [];
+    public readonly ApiServer Server;
+    public string Environment = "";
+    private readonly List<IContainer> _containers = [];
+
+    private StandInWorld() =>
+        Server = new(new ApiState { ResendAfter = TimeSpan.FromSeconds(1), LinkIntervalSeconds = 1 }, line => { lock (Log) Log.Add(line); });
+
+    public ApiState State => Server.State;
+
+    public static async Task<StandInWorld> StartAsync()
+    {
+        StandInWorld world = new();
+        await world.Server.StartAsync();
+        world.Environment = world.Server.WriteEnvironment(Path.Combine(world.Root, "program"));
+        return world;
+    }
+
+    public IContainer Client(string storage = "Storage")
+    {
+        IContainer container = ClientContainer.Build(b =>
+        {
+            b.RegisterInstance(new Configuration(Path.Combine(Root, storage), ApiEnvironments.Read(Environment))).As<IStaticConfiguration>();
+            b.RegisterType<StandInSessionStore>().As<ISessionStore>().SingleInstance();
+            b.RegisterType<Localization>().As<ILocalizationProvider>().SingleInstance();
+        });
+        _containers.Add(container);
+        return container;
+    }
+
+    /// The code the stand-in printed last for the address.
+    public string Code(string email) => Lines().Last(l => l.StartsWith($"email sign-in code for {email}: ")).Split(": ")[1];
+
+    public string[] Lines() { lock (Log) return [.. Log]; }
+
+    public HttpClient Http() => new(ApiEnvironments.Read(Environment).CreateHandler()) { BaseAddress = new(Server.Url) };
+
+    public static List<T> Messages<T>(IContainer container) where T : class
+    {
+        List<T> received = [];
+        container.Resolve<IMessenger>().Register<List<T>, T>(received, (list, m) => { lock (list) list.Add(m); });
+        return received;
+    }
+
+    public static async Task Until(Func<bool> done, int seconds = 10)
+    {
+        for (var waited = 0; !done(); waited += 50)
+        {
+            Assert.True(waited < seconds * 1000, "timed out");
+            await Task.Delay(50);
+        }
+    }
+
+    public async ValueTask DisposeAsync()
+    {
+        foreach (IContainer container in _containers)
+            await container.DisposeAsync();
+        await Server.DisposeAsync();
+        Directory.Delete(Root, true);
+    }
+
+    private sealed record Configuration(string StorageFolder, ApiEnvironment Api) : IStaticConfiguration;
+
+    /// A plain provider: country names for the search, keys for everything else.
+    private sealed class Localization : ILocalizationProvider
+    {
+        private static readonly Dictionary<string, string> Names = new() { ["Country_DE"] = "Germany", ["Country_NL"] = "Netherlands", ["Country_FR"] = "France" };
+        public string Get(string key) => Names.GetValueOrDefault(key, key);
+        public string GetFormat(string key, params object[] args) => string.Format(Get(key), args);
+        public string GetPluralFormat(string key, long number) => $"{Get(key)} {number}";
+    }
+}
