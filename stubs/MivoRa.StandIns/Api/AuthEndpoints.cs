@@ -101,19 +101,21 @@ internal static class AuthEndpoints
 
         // Stand-in only: what a signed-in phone does with the code the desktop shows.
         foreach (string answer in new[] { "approve", "decline" })
-        app.MapPost($"standin/link/{answer}", async (HttpContext context) =>
         {
-            LinkAnswer? body = await Wire.Body<LinkAnswer>(context);
-            lock (state.Gate)
+            app.MapPost($"standin/link/{answer}", async (HttpContext context) =>
             {
-                Link? link = state.Links.Values.FirstOrDefault(l => l.UserCode == body?.UserCode && l.Status == "pending" && l.ExpiresAt > DateTimeOffset.UtcNow);
-                if (link is null || (answer == "approve" && string.IsNullOrWhiteSpace(body!.Email)))
-                    return Wire.Error(404, "not_found", "No such code waiting, or no email to approve it for.");
-                link.Status = answer == "approve" ? "approved" : "declined";
-                link.Approver = answer == "approve" ? state.AccountFor(body!.Email!) : null;
-                return Results.NoContent();
-            }
-        });
+                LinkAnswer? body = await Wire.Body<LinkAnswer>(context);
+                lock (state.Gate)
+                {
+                    Link? link = state.Links.Values.FirstOrDefault(l => l.UserCode == body?.UserCode && l.Status == "pending" && l.ExpiresAt > DateTimeOffset.UtcNow);
+                    if (link is null || (answer == "approve" && string.IsNullOrWhiteSpace(body!.Email)))
+                        return Wire.Error(404, "not_found", "No such code waiting, or no email to approve it for.");
+                    link.Status = answer == "approve" ? "approved" : "declined";
+                    link.Approver = answer == "approve" ? state.AccountFor(body!.Email!) : null;
+                    return Results.NoContent();
+                }
+            });
+        }
 
         app.MapPost("v1/auth/refresh", async (HttpContext context) =>
         {
