@@ -1,10 +1,13 @@
 using Autofac;
 using MivoRa.Client.EventMessaging.Installers;
+using MivoRa.Client.Files.Installers;
 using MivoRa.Client.Logic.Auth.Installers;
 using MivoRa.Client.Logic.Searches.Installers;
 using MivoRa.Client.Logic.Servers;
 using MivoRa.Client.Logic.Services.Installers;
+using MivoRa.Client.Logic.Updates.Installers;
 using MivoRa.Client.Settings.Installers;
+using MivoRa.Client.UnsecureWifiDetection.Installers;
 using MivoRa.Configurations.Installers;
 using MivoRa.IssueReporting.Installers;
 using MivoRa.Logging.Installers;
@@ -31,6 +34,9 @@ public static class ClientContainer
         builder.RegisterModule<AuthLogicModule>();
         builder.RegisterModule<SearchesModule>();
         builder.RegisterModule<ServicesLogicModule>();
+        builder.RegisterModule<UpdatesLogicModule>();
+        builder.RegisterModule<ClientFilesModule>();
+        builder.RegisterModule<UnsecureWifiDetectionModule>();
 
         // The client's log sits beside its storage folder, one file a day.
         builder.RegisterLoggerConfiguration(configuration => Path.Combine(
