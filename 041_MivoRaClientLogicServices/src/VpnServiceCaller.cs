@@ -12,6 +12,7 @@ using MivoRa.Logging.Contracts;
 using MivoRa.Logging.Contracts.Events.AppLogs;
 using MivoRa.ProcessCommunication.Common;
 using MivoRa.ProcessCommunication.Contracts;
+using MivoRa.ProcessCommunication.EntityMapping.Common.Core.Networking;
 using MivoRa.Session;
 using MivoRa.Session.Vpn;
 
@@ -27,6 +28,9 @@ public sealed class VpnServiceCaller : IConnectionManager, IDisposable
 {
     /// <summary>Wait before watching again once the service could not be reached.</summary>
     private static readonly TimeSpan Rewatch = TimeSpan.FromSeconds(5);
+
+    /// <summary>The same mapping the service sends its states with.</summary>
+    private static readonly VpnStatusMapper States = new();
 
     private readonly VpnService.VpnServiceClient _service;
     private readonly GrpcChannel _channel;
@@ -149,9 +153,7 @@ public sealed class VpnServiceCaller : IConnectionManager, IDisposable
 
     private void Apply(VpnStateMessage message)
     {
-        VpnState state = new((VpnStatus)message.Status, (VpnError)message.Error, message.SessionId,
-            message.HasCountryCode ? message.CountryCode : null, message.HasEnd ? message.End : null,
-            message.HasFailure ? message.Failure : null, message.LeaseEnd?.ToDateTimeOffset());
+        VpnState state = States.Map(message);
         bool changed;
         lock (_gate)
         {

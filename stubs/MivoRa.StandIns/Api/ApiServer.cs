@@ -107,6 +107,8 @@ public sealed class ApiServer(ApiState state, Action<string> log) : IAsyncDispos
             ["manifest_environment"] = Environment,
             ["bootstrap_urls"] = new[] { Url },
             ["trust_root"] = "standin-root.cer",
+            // The client and the service's host beside this file meet on this socket (ServiceEndpoint).
+            ["service_socket"] = Path.Combine(Path.GetFullPath(folder), "MivoRaService.sock"),
         }));
         return path;
     }

@@ -34,13 +34,14 @@ sealed class StandInWorld : IAsyncDisposable
         return world;
     }
 
-    public IContainer Client(string storage = "Storage")
+    public IContainer Client(string storage = "Storage", Action<ContainerBuilder>? register = null)
     {
         IContainer container = ClientContainer.Build(b =>
         {
             b.RegisterInstance(new Configuration(Path.Combine(Root, storage), ApiEnvironments.Read(Environment))).As<IStaticConfiguration>();
             b.RegisterType<StandInSessionStore>().As<ISessionStore>().SingleInstance();
             b.RegisterType<Localization>().As<ILocalizationProvider>().SingleInstance();
+            register?.Invoke(b);
         });
         _containers.Add(container);
         return container;

@@ -1,0 +1,112 @@
+using System.Runtime.Versioning;
+using Google.Protobuf.WellKnownTypes;
+using Grpc.Core;
+using Microsoft.AspNetCore.Builder;
+using Microsoft.AspNetCore.Hosting;
+using Microsoft.AspNetCore.Server.Kestrel.Core;
+using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Logging;
+using Microsoft.Win32;
+using MivoRa.Common.Core.Networking;
+using MivoRa.EntityMapping.Common;
+using MivoRa.Logging.Contracts;
+using MivoRa.Logging.Contracts.Events.AppLogs;
+using MivoRa.ProcessCommunication.Common;
+using MivoRa.ProcessCommunication.Contracts;
+using MivoRa.Session;
+using MivoRa.Session.Vpn;
+using MivoRa.Vpn.Common;
+using ILogger = MivoRa.Logging.Contracts.ILogger;
+
+namespace MivoRa.ProcessCommunication.Service;
+
+public interface IGrpcServer
+{
+    /// <summary>
+    /// Serves the tunnel in the link's contract (vpn.proto): on Windows on the named pipe of this
+    /// name, which is written where <see cref="NamedPipeConfiguration"/> says the client reads it;
+    /// elsewhere on the Unix socket at this path.
+    /// </summary>
+    Task StartAsync(string endpoint, CancellationToken cancellationToken);
+
+    Task StopAsync();
+}
+
+/// <summary>The service's gRPC server: the one <see cref="IVpnConnection"/> the service runs, as the client drives and watches it.</summary>
+public sealed class GrpcServer(IVpnConnection connection, IMapper<VpnState, VpnStateMessage> states, ILogger logger) : IGrpcServer, IAsyncDisposable
+{
+    private WebApplication? _app;
+
+    public async Task StartAsync(string endpoint, CancellationToken cancellationToken)
+    {
+        WebApplicationBuilder builder = WebApplication.CreateSlimBuilder();
+        builder.Logging.ClearProviders();
+        builder.WebHost.ConfigureKestrel(kestrel =>
+        {
+            if (OperatingSystem.IsWindows())
+            {
+                kestrel.ListenNamedPipe(endpoint, o => o.Protocols = HttpProtocols.Http2);
+                return;
+            }
+
+            // A socket file left by an earlier run would refuse the bind.
+            Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(endpoint))!);
+            File.Delete(endpoint);
+            kestrel.ListenUnixSocket(endpoint, o => o.Protocols = HttpProtocols.Http2);
+        });
+        builder.Services.AddGrpc();
+        builder.Services.AddSingleton(new VpnServiceEndpoint(connection, states, logger));
+        _app = builder.Build();
+        _app.MapGrpcService<VpnServiceEndpoint>();
+        await _app.StartAsync(cancellationToken);
+        if (OperatingSystem.IsWindows())
+            Register(endpoint);
+        logger.Info<AppLog>($"Serving the tunnel on {endpoint}.");
+    }
+
+    public async Task StopAsync()
+    {
+        if (_app is { } app)
+            await app.StopAsync();
+    }
+
+    public async ValueTask DisposeAsync()
+    {
+        if (_app is { } app)
+            await app.DisposeAsync();
+    }
+
+    [SupportedOSPlatform("windows")]
+    private static void Register(string pipeName)
+    {
+        using RegistryKey key = Registry.LocalMachine.CreateSubKey(NamedPipeConfiguration.REGISTRY_PATH);
+        key.SetValue(NamedPipeConfiguration.REGISTRY_KEY, pipeName);
+    }
+}
+
+internal sealed class VpnServiceEndpoint(IVpnConnection connection, IMapper<VpnState, VpnStateMessage> states, ILogger logger) : VpnService.VpnServiceBase
+{
+    public override async Task<VpnStateReply> Connect(ConnectRequest request, ServerCallContext context)
+    {
+        TunnelRequest tunnel = ApiJson.Decode<TunnelRequest>(request.TunnelRequestJson);
+        logger.Info<AppLog>($"Connecting session {tunnel.Configuration.SessionId}.");
+        return Reply(await connection.ConnectAsync(tunnel, context.CancellationToken));
+    }
+
+    public override async Task<VpnStateReply> Disconnect(Empty request, ServerCallContext context) =>
+        Reply(await connection.DisconnectAsync());
+
+    public override async Task ObserveStates(Empty request, IServerStreamWriter<VpnStateMessage> stream, ServerCallContext context)
+    {
+        await foreach (VpnState state in connection.ObserveStatesAsync(context.CancellationToken))
+            await stream.WriteAsync(states.Map(state));
+    }
+
+    public override Task<NetworkTrafficMessage> GetTraffic(Empty request, ServerCallContext context)
+    {
+        NetworkTraffic traffic = connection.NetworkTraffic;
+        return Task.FromResult(new NetworkTrafficMessage { BytesReceived = traffic.BytesReceived, BytesSent = traffic.BytesSent });
+    }
+
+    private VpnStateReply Reply(VpnState? ended) => ended is null ? new VpnStateReply() : new VpnStateReply { State = states.Map(ended) };
+}

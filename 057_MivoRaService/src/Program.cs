@@ -1,0 +1,41 @@
+using MivoRa.Configurations.Contracts.Entities;
+using MivoRa.Configurations.Defaults;
+using MivoRa.IssueReporting.Static;
+using MivoRa.Observability;
+using MivoRa.Session.Bootstrap;
+using MivoRa.Vpn.Common;
+
+namespace MivoRa.Service;
+
+public static class Program
+{
+    public static async Task<int> Main()
+    {
+        IssueReportingInitializer.Run(ProcessKind.Service);
+        if (!OperatingSystem.IsWindows())
+        {
+            // The tunnel needs Windows (Wintun, WFP); here the stand-in tunnel example hosts the service (README).
+            Console.Error.WriteLine("MivoRaService runs the tunnel on Windows only.");
+            return 1;
+        }
+
+        string release = AppContext.BaseDirectory;
+        string state = Path.GetDirectoryName(DefaultConfiguration.ServiceSettingsFilePath)!;
+        ApiEnvironment environment = ApiEnvironments.Current;
+        Version version = typeof(Program).Assembly.GetName().Version ?? new Version(0, 0, 0, 0);
+        string log = ServiceHost.LogFile;
+        Directory.CreateDirectory(Path.GetDirectoryName(log)!);
+        using WindowsVpnConnection connection = TunnelComposition.Create(release, Path.Combine(release, "wintun.dll"), state,
+            Environment.ProcessPath!, new BootstrapConfig(environment.ManifestPublicKeys, environment.ManifestEnvironment, environment.BootstrapUrls),
+            environment.SeedManifest, environment.CreateHandler, null, version,
+            (line, failure) => File.AppendAllText(log, $"{DateTime.UtcNow:O} {(failure ? "ERROR" : "INFO")} {line}{Environment.NewLine}"));
+
+        TaskCompletionSource stopped = new();
+        Console.CancelKeyPress += (_, e) => { e.Cancel = true; stopped.TrySetResult(); };
+        AppDomain.CurrentDomain.ProcessExit += (_, _) => stopped.TrySetResult();
+        await using (await ServiceHost.StartAsync(connection, ServiceHost.Endpoint, log))
+            await stopped.Task;
+        await connection.DisconnectAsync();
+        return 0;
+    }
+}
