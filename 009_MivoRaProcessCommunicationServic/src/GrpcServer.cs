@@ -36,6 +36,8 @@ public interface IGrpcServer
 public sealed class GrpcServer(IVpnConnection connection, IMapper<VpnState, VpnStateMessage> states, ILogger logger) : IGrpcServer, IAsyncDisposable
 {
     private WebApplication? _app;
+    // Ends the state streams on stop: they would otherwise hold the server's shutdown until each client hangs up.
+    private readonly CancellationTokenSource _stopping = new();
 
     public async Task StartAsync(string endpoint, CancellationToken cancellationToken)
     {
@@ -55,7 +57,7 @@ public sealed class GrpcServer(IVpnConnection connection, IMapper<VpnState, VpnS
             kestrel.ListenUnixSocket(endpoint, o => o.Protocols = HttpProtocols.Http2);
         });
         builder.Services.AddGrpc();
-        builder.Services.AddSingleton(new VpnServiceEndpoint(connection, states, logger));
+        builder.Services.AddSingleton(new VpnServiceEndpoint(connection, states, logger, _stopping.Token));
         _app = builder.Build();
         _app.MapGrpcService<VpnServiceEndpoint>();
         await _app.StartAsync(cancellationToken);
@@ -66,6 +68,7 @@ public sealed class GrpcServer(IVpnConnection connection, IMapper<VpnState, VpnS
 
     public async Task StopAsync()
     {
+        _stopping.Cancel();
         if (_app is { } app)
             await app.StopAsync();
     }
@@ -84,28 +87,68 @@ public sealed class GrpcServer(IVpnConnection connection, IMapper<VpnState, VpnS
     }
 }
 
-internal sealed class VpnServiceEndpoint(IVpnConnection connection, IMapper<VpnState, VpnStateMessage> states, ILogger logger) : VpnService.VpnServiceBase
+internal sealed class VpnServiceEndpoint : VpnService.VpnServiceBase
 {
+    private readonly IVpnConnection connection;
+    private readonly IMapper<VpnState, VpnStateMessage> states;
+    private readonly ILogger logger;
+    private readonly CancellationToken stopping;
+
+    /// <summary>The tunnel's latest state, for a client that starts watching while a tunnel is up (a restarted client, another session's).</summary>
+    private volatile VpnState? _last;
+
+    public VpnServiceEndpoint(IVpnConnection connection, IMapper<VpnState, VpnStateMessage> states, ILogger logger, CancellationToken stopping)
+    {
+        this.stopping = stopping;
+        this.connection = connection;
+        this.states = states;
+        this.logger = logger;
+        _ = FollowAsync();
+    }
+
     public override async Task<VpnStateReply> Connect(ConnectRequest request, ServerCallContext context)
     {
         TunnelRequest tunnel = ApiJson.Decode<TunnelRequest>(request.TunnelRequestJson);
         logger.Info<AppLog>($"Connecting session {tunnel.Configuration.SessionId}.");
-        return Reply(await connection.ConnectAsync(tunnel, context.CancellationToken));
+        VpnState? ended = await connection.ConnectAsync(tunnel, context.CancellationToken);
+        if (ended is not null)
+            _last = ended;
+        return Reply(ended);
     }
 
-    public override async Task<VpnStateReply> Disconnect(Empty request, ServerCallContext context) =>
-        Reply(await connection.DisconnectAsync());
+    public override async Task<VpnStateReply> Disconnect(Empty request, ServerCallContext context)
+    {
+        // The connection hands the ended state back here rather than to its observers.
+        VpnState? ended = await connection.DisconnectAsync();
+        _last = ended;
+        return Reply(ended);
+    }
 
     public override async Task ObserveStates(Empty request, IServerStreamWriter<VpnStateMessage> stream, ServerCallContext context)
     {
-        await foreach (VpnState state in connection.ObserveStatesAsync(context.CancellationToken))
-            await stream.WriteAsync(states.Map(state));
+        using CancellationTokenSource watching = CancellationTokenSource.CreateLinkedTokenSource(context.CancellationToken, stopping);
+        try
+        {
+            if (_last is { Status: not VpnStatus.NotConnected } last)
+                await stream.WriteAsync(states.Map(last));
+            await foreach (VpnState state in connection.ObserveStatesAsync(watching.Token))
+                await stream.WriteAsync(states.Map(state));
+        }
+        catch (OperationCanceledException) when (stopping.IsCancellationRequested)
+        {
+        }
     }
 
     public override Task<NetworkTrafficMessage> GetTraffic(Empty request, ServerCallContext context)
     {
         NetworkTraffic traffic = connection.NetworkTraffic;
         return Task.FromResult(new NetworkTrafficMessage { BytesReceived = traffic.BytesReceived, BytesSent = traffic.BytesSent });
+    }
+
+    private async Task FollowAsync()
+    {
+        await foreach (VpnState state in connection.ObserveStatesAsync(CancellationToken.None))
+            _last = state;
     }
 
     private VpnStateReply Reply(VpnState? ended) => ended is null ? new VpnStateReply() : new VpnStateReply { State = states.Map(ended) };

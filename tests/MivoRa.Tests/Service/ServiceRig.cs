@@ -13,7 +13,7 @@ static class ServiceRig
 {
     /// The client's container whose connection manager reaches the service on the socket the
     /// stand-in's environment file names (the client reads that file beside its program).
-    public static IContainer Client(StandInWorld world) => world.Client(register: b => b.Register(c => new VpnServiceCaller(
+    public static IContainer Client(StandInWorld world, string storage = "Storage") => world.Client(storage, b => b.Register(c => new VpnServiceCaller(
             GrpcChannel.ForAddress("http://localhost", new GrpcChannelOptions { HttpHandler = ServiceEndpoint.Handler(world.Environment) }),
             c.Resolve<ITunnelRequestSource>(), c.Resolve<ILeaseReleases>(), c.Resolve<IEventMessageSender>(), c.Resolve<ILogger>()))
         .AsImplementedInterfaces().SingleInstance());
