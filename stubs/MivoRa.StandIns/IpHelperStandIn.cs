@@ -1,6 +1,7 @@
 // Stands in for the IP Helper API (iphlpapi.dll) under Routes and the adapter: it keeps the
 // routes, addresses and resolvers it is told. The physical default is the first default route (/0)
-// of the family that is not on the tunnel.
+// of the family that is not on the tunnel. An adapter is listed from its creation, its link is up while
+// hev holds it.
 using System.Net;
 using System.Net.Sockets;
 using MivoRa.Tunnel.Windows;
@@ -17,6 +18,8 @@ public sealed class IpHelperStandIn : IIpHelper
     public IReadOnlyList<Route> Routes { get { lock (gate) return [.. routes]; } }
     /// <summary>Adapters whose link is up, with their counters (received bytes, packets, sent bytes).</summary>
     public Dictionary<Guid, (long Received, long Packets, long Sent)> Links { get; } = [];
+    /// <summary>Adapters Windows lists (the Wintun stand-in adds the one it creates).</summary>
+    public HashSet<Guid> Adapters { get; } = [];
 
     public void AddAddress(ulong luid, IPAddress address, int prefixLength) { lock (gate) addresses.Add((luid, address)); }
     public void DeleteAddress(ulong luid, IPAddress address) { lock (gate) addresses.Remove((luid, address)); }
@@ -40,5 +43,5 @@ public sealed class IpHelperStandIn : IIpHelper
 
     public (long Received, long Packets, long Sent) Counters(Guid interfaceId) { lock (gate) return Links.GetValueOrDefault(interfaceId); }
     public bool LinkUp(Guid interfaceId) { lock (gate) return Links.ContainsKey(interfaceId); }
-    public bool Present(Guid interfaceId) => LinkUp(interfaceId);
+    public bool Present(Guid interfaceId) { lock (Adapters) return Adapters.Contains(interfaceId); }
 }
