@@ -55,6 +55,8 @@ namespace MivoRa.Tunnel.Windows
             {
                 // Stopped, or ended by the data plane, which recorded why.
                 reason = endedBy?.Reason ?? TunnelEndReason.UserDisconnected;
+                // Failures logged while stopping must not stand in for why it ended.
+                lastFailure = endedBy?.Diagnostic ?? lastFailure;
             }
             catch (Exception e)
             {
