@@ -37,6 +37,8 @@ internal static class AccountEndpoints
                 return Wire.Json(new
                 {
                     Countries = state.Countries.Select(c => new { Code = c.Key, Availability = c.Value }),
+                    state.TransportSelection,
+                    Tunnel = state.Tunnel with { TraceUrl = server.Trace.Url },
                     Client = state.MinVersion is { } min ? new { MinVersion = min, LatestVersion = min, StoreUrl = $"{server.Url}store" } : null,
                 });
             }

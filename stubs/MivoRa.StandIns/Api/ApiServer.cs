@@ -1,6 +1,7 @@
 // Stands in for the product's API server: HTTPS on 127.0.0.1 with a certificate chain it makes at
 // start, and the signed bootstrap manifest under an Ed25519 key it makes at start. Each area of the
-// API maps its routes in its own file; further areas are added in Map.
+// API maps its routes in its own file; further areas are added in Map. It hosts the hub (an entry per
+// listed endpoint), the exit and the trace page for the sessions it issues, and their renew/telemetry routes.
 using System.Net;
 using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
@@ -28,6 +29,11 @@ public sealed class ApiServer(ApiState state, Action<string> log) : IAsyncDispos
     private readonly Ed25519PrivateKeyParameters _manifestKey = new(new SecureRandom());
     private readonly (X509Certificate2 Root, X509Certificate2 Leaf) _certificates = MakeCertificates();
     private WebApplication? _app;
+    private readonly HubStandIn _hub = new(state.Leases);
+    private bool _entries;
+
+    /// <summary>The exit trace page the catalog's tunnel settings name.</summary>
+    public TracePageStandIn Trace { get; } = new(state.Leases);
 
     public ApiState State => state;
 
@@ -44,6 +50,11 @@ public sealed class ApiServer(ApiState state, Action<string> log) : IAsyncDispos
     /// <summary>Starts listening: on <paramref name="port"/> the first time (0 picks one), on the same port after a stop.</summary>
     public async Task StartAsync(int port = 0)
     {
+        // Each listed endpoint is served by a hub entry of its kind, opened once.
+        lock (state.Gate)
+            if (!_entries && (_entries = true))
+                foreach (string country in state.Endpoints.Keys)
+                    state.Endpoints[country] = [.. state.Endpoints[country].Select(e => e with { Port = _hub.Open(e.Kind) })];
         WebApplicationBuilder builder = WebApplication.CreateSlimBuilder();
         builder.Logging.ClearProviders();
         builder.WebHost.UseKestrelHttpsConfiguration();
@@ -66,7 +77,12 @@ public sealed class ApiServer(ApiState state, Action<string> log) : IAsyncDispos
         }
     }
 
-    public ValueTask DisposeAsync() => new(StopAsync());
+    public async ValueTask DisposeAsync()
+    {
+        await StopAsync();
+        _hub.Dispose();
+        Trace.Dispose();
+    }
 
     private void Map(WebApplication app)
     {
@@ -74,6 +90,7 @@ public sealed class ApiServer(ApiState state, Action<string> log) : IAsyncDispos
         AuthEndpoints.Map(app, this);
         AccountEndpoints.Map(app, this);
         ConnectionEndpoints.Map(app, this);
+        HubRoutes.Map(app, state.Leases, () => state.LeaseLifetime);
     }
 
     /// <summary>The manifest as it stands now: this server's URL, every listed endpoint, its resolvers.</summary>

@@ -1,5 +1,6 @@
 // Stands in for the product's API server's data: accounts, tokens, sign-in challenges and links,
-// the catalog and the connection leases. Kept apart from the host, so a restarted server keeps it.
+// the catalog (with the transport selection and tunnel settings it serves) and the connection
+// leases, with the sessions issued for them (Leases, which the hub, exit and trace page answer for). Kept apart from the host, so a restarted server keeps it.
 using System.Security.Cryptography;
 using MivoRa.Session;
 
@@ -48,6 +49,14 @@ public sealed class ApiState
     public Dictionary<string, List<TransportEndpoint>> Unlisted { get; } = new();
 
     public ValueList<string> DnsServers { get; } = ["127.0.0.1"];
+
+    /// <summary>The catalog's transport selection; none served when null.</summary>
+    public TransportSelection? TransportSelection { get; set; }
+
+    /// <summary>The catalog's tunnel settings, served with the trace page's URL.</summary>
+    public TunnelSettings Tunnel { get; set; } = TunnelSettings.Shipped;
+
+    public Leases Leases { get; } = new();
 
     /// <summary>The oldest client version the catalog still serves; none when null.</summary>
     public string? MinVersion { get; set; }

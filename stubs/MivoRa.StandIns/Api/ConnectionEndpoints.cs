@@ -34,11 +34,13 @@ internal static class ConnectionEndpoints
                     return Wire.Error(409, "country_unavailable", $"{country} takes no connections now.");
                 if (!grant.Account.HasAccess)
                     return Wire.Error(403, "no_access", "This account has no access.");
-                string id = "ses_" + ApiState.Random(12);
+                // The session's id and credential are UUIDs: HVP1 carries them as such.
+                IssuedSession issued = state.Leases.Issue(country, state.LeaseLifetime);
+                string id = issued.SessionId;
                 DateTimeOffset now = DateTimeOffset.UtcNow;
                 ValueList<TransportEndpoint> endpoints = [.. state.Endpoints[country], .. state.Unlisted.GetValueOrDefault(country) ?? []];
-                Lease lease = new(id, grant.Account, new TunnelConfiguration(1, id, now + state.LeaseLifetime, country,
-                    Guid.NewGuid().ToString(), endpoints, state.DnsServers, 1400, false, ApiState.Random(24)), now);
+                Lease lease = new(id, grant.Account, new TunnelConfiguration(1, id, issued.ExpiresAt, country,
+                    issued.CredentialId, endpoints, state.DnsServers, 1400, false, issued.RenewalToken), now);
                 state.Connections[id] = lease;
                 state.IdempotencyKeys[key] = id;
                 return Wire.Json(Shown(lease), 201);
@@ -68,6 +70,7 @@ internal static class ConnectionEndpoints
                 if (!state.Connections.TryGetValue(id, out Lease? lease) || lease.Account != grant.Account || lease.State == "deleted")
                     return Wire.Error(404, "not_found", "No such connection.");
                 lease.State = "deleted";
+                state.Leases.End(id);
                 lease.End = context.Request.Headers[ClientEnd.EndHeader].FirstOrDefault();
                 lease.Failure = context.Request.Headers[ClientEnd.FailureHeader].FirstOrDefault();
                 server.Log($"connection {id} released: {lease.End ?? "no end"}");

@@ -1,4 +1,7 @@
+using Autofac;
+using MivoRa.Client.Logic.Auth.Connections;
 using MivoRa.Common.Core.Networking;
+using MivoRa.Session.Vpn;
 using MivoRa.Tunnel.Windows;
 using Xunit.Abstractions;
 
@@ -9,14 +12,19 @@ public class DisconnectTests(ITestOutputHelper output)
     [Fact]
     public async Task Disconnect_ends_the_session_and_its_state_carries_the_end_to_release()
     {
-        await using var rig = new TunnelRig(output);
-        var (session, request) = rig.Request(TimeSpan.FromMinutes(5), rig.Hub.Open("reality"));
+        await using var rig = await TunnelRig.StartAsync(output, TimeSpan.FromMinutes(5));
+        var request = await rig.Request();
+        var id = request.Configuration.SessionId;
         Assert.Null(await rig.Tunnel.Connection.ConnectAsync(request, CancellationToken.None));
         var xray = rig.Tunnel.Hev.Socks!.Port;
 
         var ended = await rig.Tunnel.Connection.DisconnectAsync();
-        Assert.Equal(new VpnState(VpnStatus.NotConnected, VpnError.None, session.SessionId, null, "connected/tunnel/ok", null, session.ExpiresAt), ended);
+        Assert.Equal(new VpnState(VpnStatus.NotConnected, VpnError.None, id, null, "connected/tunnel/ok", null, request.Configuration.ExpiresAt), ended);
         Assert.Null(rig.Tunnel.Listeners.OwnerOf(xray));
         Assert.False(rig.Tunnel.Ip.LinkUp(WintunAdapter.Id));
+
+        // The client releases the lease with what the state carries, as VpnServiceCaller does.
+        await rig.Client.Resolve<LeaseReleases>().ReleaseAsync(id, ended!.LeaseEnd, ClientEnd.Of(ended.End, ended.Failure)!);
+        Assert.Equal(("deleted", "connected/tunnel/ok"), (rig.World.State.Connections[id].State, rig.World.State.Connections[id].End));
     }
 }

@@ -11,8 +11,9 @@ public class KeepTests(ITestOutputHelper output)
     [Fact]
     public async Task Keep_renews_the_lease_before_it_ends_and_a_killed_xray_ends_the_tunnel()
     {
-        await using var rig = new TunnelRig(output);
-        var (session, request) = rig.Request(TimeSpan.FromSeconds(10), rig.Hub.Open("reality"));
+        await using var rig = await TunnelRig.StartAsync(output, TimeSpan.FromSeconds(10));
+        var request = await rig.Request();
+        var session = rig.World.State.Leases.Issued.Single();
         var issuedUntil = session.ExpiresAt;
         Assert.Null(await rig.Tunnel.Connection.ConnectAsync(request, CancellationToken.None));
 
@@ -27,10 +28,10 @@ public class KeepTests(ITestOutputHelper output)
     [Fact]
     public async Task Keep_ends_the_session_when_the_renewal_is_refused_as_not_found()
     {
-        await using var rig = new TunnelRig(output);
-        var (session, request) = rig.Request(TimeSpan.FromSeconds(10), rig.Hub.Open("reality"));
+        await using var rig = await TunnelRig.StartAsync(output, TimeSpan.FromSeconds(10));
+        var request = await rig.Request();
         Assert.Null(await rig.Tunnel.Connection.ConnectAsync(request, CancellationToken.None));
-        rig.Leases.End(session.SessionId);
+        rig.World.State.Leases.End(request.Configuration.SessionId);
 
         var ended = await rig.Until(s => s.Status == VpnStatus.NotConnected);
         // The server ended it: the lease is not released, so no end summary is carried.
