@@ -1,4 +1,5 @@
 using System.Runtime.Versioning;
+using System.Threading.Channels;
 using Google.Protobuf.WellKnownTypes;
 using Grpc.Core;
 using Microsoft.AspNetCore.Builder;
@@ -97,6 +98,12 @@ internal sealed class VpnServiceEndpoint : VpnService.VpnServiceBase
     /// <summary>The tunnel's latest state, for a client that starts watching while a tunnel is up (a restarted client, another session's).</summary>
     private volatile VpnState? _last;
 
+    /// <summary>
+    /// The watchers' streams. An end the connection returns (a disconnect, a failed connect) goes
+    /// only to its caller, so it is told to every watcher here along with the connection's states.
+    /// </summary>
+    private readonly List<Channel<VpnState>> _watchers = [];
+
     public VpnServiceEndpoint(IVpnConnection connection, IMapper<VpnState, VpnStateMessage> states, ILogger logger, CancellationToken stopping)
     {
         this.stopping = stopping;
@@ -111,8 +118,7 @@ internal sealed class VpnServiceEndpoint : VpnService.VpnServiceBase
         TunnelRequest tunnel = ApiJson.Decode<TunnelRequest>(request.TunnelRequestJson);
         logger.Info<AppLog>($"Connecting session {tunnel.Configuration.SessionId}.");
         VpnState? ended = await connection.ConnectAsync(tunnel, context.CancellationToken);
-        if (ended is not null)
-            _last = ended;
+        Tell(ended);
         return Reply(ended);
     }
 
@@ -120,22 +126,30 @@ internal sealed class VpnServiceEndpoint : VpnService.VpnServiceBase
     {
         // The connection hands the ended state back here rather than to its observers.
         VpnState? ended = await connection.DisconnectAsync();
-        _last = ended;
+        Tell(ended);
         return Reply(ended);
     }
 
     public override async Task ObserveStates(Empty request, IServerStreamWriter<VpnStateMessage> stream, ServerCallContext context)
     {
         using CancellationTokenSource watching = CancellationTokenSource.CreateLinkedTokenSource(context.CancellationToken, stopping);
+        Channel<VpnState> watcher = Channel.CreateUnbounded<VpnState>();
+        lock (_watchers)
+            _watchers.Add(watcher);
         try
         {
             if (_last is { Status: not VpnStatus.NotConnected } last)
                 await stream.WriteAsync(states.Map(last));
-            await foreach (VpnState state in connection.ObserveStatesAsync(watching.Token))
+            await foreach (VpnState state in watcher.Reader.ReadAllAsync(watching.Token))
                 await stream.WriteAsync(states.Map(state));
         }
         catch (OperationCanceledException) when (stopping.IsCancellationRequested)
         {
+        }
+        finally
+        {
+            lock (_watchers)
+                _watchers.Remove(watcher);
         }
     }
 
@@ -148,7 +162,17 @@ internal sealed class VpnServiceEndpoint : VpnService.VpnServiceBase
     private async Task FollowAsync()
     {
         await foreach (VpnState state in connection.ObserveStatesAsync(CancellationToken.None))
-            _last = state;
+            Tell(state);
+    }
+
+    private void Tell(VpnState? state)
+    {
+        if (state is null)
+            return;
+        _last = state;
+        lock (_watchers)
+            foreach (Channel<VpnState> watcher in _watchers)
+                watcher.Writer.TryWrite(state);
     }
 
     private VpnStateReply Reply(VpnState? ended) => ended is null ? new VpnStateReply() : new VpnStateReply { State = states.Map(ended) };

@@ -74,5 +74,8 @@ public class ServiceLinkTests(ITestOutputHelper output)
         await Until(() => !other.Resolve<IConnectionManager>().IsDisconnected);
         await SignInTests.SignInAsync(rig.World, other, "other@example.com");
         Assert.False(rig.Tunnel.Ip.LinkUp(WintunAdapter.Id));
+        // The tunnel's own client is told through the service's state stream and gives its lease back.
+        await Until(() => manager.IsDisconnected);
+        await Until(() => rig.World.State.Connections.Values.Single(c => c.Account.Email == "again@example.com").State == "deleted");
     }
 }
