@@ -113,6 +113,24 @@ public sealed class ApiState
             RefreshTokens.Remove(token);
     }
 
+    /// <summary>A selection for hubs on loopback: short races, timeouts and waits (the tests serve it too).</summary>
+    public static TransportSelection LoopbackSelection() => new()
+    {
+        RaceStaggerMs = 10, RaceConcurrency = 3, MaxCandidates = 3, ChallengeTimeoutMs = 1000, RaceTimeoutMs = 3000,
+        RaceRetryWaitsMs = [1000], GiveUpMs = 3000, GraceMs = 600, GracePendingBestMs = 1000, SessionNotReadyMs = 1000,
+        LivenessIntervalMs = 1000, LivenessSkipBytes = 0, ActiveChallengeTimeoutMs = 1000, StallWindowMs = 1000,
+        StallTxBytes = 1, StallRxBytes = 0, EgressIntervalMs = 10000, ReconnectNoticeMs = 1000,
+        StandbyIntervalUnmeteredMs = 60000, StandbyIntervalMeteredMs = 60000, BulkBytesUnmetered = 2, BulkBytesMetered = 1,
+        BulkTimeLimitMs = 1000, SampleMaxAgeMs = 60000, FastKbps = 1000, RttAlpha = 1, GoodputAlpha = 1,
+        UpgradeGoodputRatio = 2, UpgradeRttRatio = 1, UpgradeRttMinGainMs = 0, UpgradeGoodputMinGainKbps = 0,
+        UpgradeCooldownMs = 0, NetworksMax = 1, NetworkTtlMs = 3600000, Hy2HopIntervalMinMs = 5000,
+        Hy2HopIntervalMaxMs = 5000, Hy2KeepAliveMs = 2000, Hy2IdleTimeoutActiveMs = 4000, Hy2IdleTimeoutStandbyMs = 4000,
+        Hy2StreamWindowBytes = 16384, Hy2StreamWindowMaxBytes = 16384, Hy2ConnWindowBytes = 16384,
+        Hy2ConnWindowMaxBytes = 16384, HubChallengeBudget = 1, HubChallengeWindowMs = 60000, RecoveryRenewAfterMs = 1000,
+        RecoveryRenewSpacingMs = 1000, RecoveryBackoffMinMs = 100, RecoveryBackoffMaxMs = 1000, DirectRetryWaitsMs = [1000],
+        ReportMaxRows = 1, ReportJitterMs = 60000,
+    };
+
     public static string Random(int bytes) =>
         Convert.ToBase64String(RandomNumberGenerator.GetBytes(bytes)).TrimEnd('=').Replace('+', '-').Replace('/', '_');
 

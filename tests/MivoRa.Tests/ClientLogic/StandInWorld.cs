@@ -34,6 +34,9 @@ sealed class StandInWorld : IAsyncDisposable
         return world;
     }
 
+    /// A world over an API stand-in running as its own program, named by its environment.json.
+    public static StandInWorld Attach(string environment) => new() { Environment = environment };
+
     public IContainer Client(string storage = "Storage", Action<ContainerBuilder>? register = null)
     {
         IContainer container = ClientContainer.Build(b =>
@@ -52,7 +55,11 @@ sealed class StandInWorld : IAsyncDisposable
 
     public string[] Lines() { lock (Log) return [.. Log]; }
 
-    public HttpClient Http() => new(ApiEnvironments.Read(Environment).CreateHandler()) { BaseAddress = new(Server.Url) };
+    public HttpClient Http()
+    {
+        var api = ApiEnvironments.Read(Environment);
+        return new(api.CreateHandler()) { BaseAddress = new(api.BootstrapUrls[0]) };
+    }
 
     public static List<T> Messages<T>(IContainer container) where T : class
     {
