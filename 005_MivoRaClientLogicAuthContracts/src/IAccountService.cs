@@ -7,10 +7,10 @@ namespace MivoRa.Client.Logic.Auth.Contracts;
 public interface IAccountService
 {
     /// <summary>
-    /// Current cached account info. Empty (both fields null) when unauthenticated
-    /// or before the first successful fetch/parse.
+    /// Current cached account info. Null when unauthenticated or before the first successful
+    /// fetch/parse.
     /// </summary>
-    AccountInfo Current { get; }
+    AccountInfo? Current { get; }
 
     /// <summary>
     /// Fetches fresh account info from the service and updates the cache.

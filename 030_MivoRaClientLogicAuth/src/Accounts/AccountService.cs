@@ -43,7 +43,7 @@ public class AccountService :
     /// Null until the first successful refresh and again after logout; readers must handle a
     /// missing account.
     /// </summary>
-    public AccountInfo Current { get; private set; }
+    public AccountInfo? Current { get; private set; }
 
     public async Task RefreshAsync()
     {

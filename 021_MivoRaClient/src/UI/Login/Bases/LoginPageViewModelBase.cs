@@ -1,3 +1,4 @@
+using MivoRa.Client.Core.Bases;
 using MivoRa.Client.Core.Bases.ViewModels;
 using MivoRa.Client.Core.Services.Navigation;
 using MivoRa.Client.Logic.Auth.Contracts;

@@ -5,13 +5,10 @@ using CommunityToolkit.Mvvm.Input;
 
 using Windows.Storage.Streams;
 
-using MivoRa.Client.Common.Extensions;
-using MivoRa.Client.Common.Extensions.Windows;
 using MivoRa.Client.Contracts.Services.Browsing;
 using MivoRa.Client.UI.Login.Bases;
 using MivoRa.Client.Core.Bases;
 using MivoRa.Client.Core.Services.Navigation;
-using MivoRa.Client.Core.Services.Windows;
 using MivoRa.Client.Logic.Auth.Contracts;
 using MivoRa.Common.Core.Extensions;
 

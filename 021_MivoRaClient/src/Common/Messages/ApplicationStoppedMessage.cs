@@ -1,0 +1,4 @@
+namespace MivoRa.Client.Common.Messages;
+
+/// <summary>Sent once as the app exits.</summary>
+public class ApplicationStoppedMessage;

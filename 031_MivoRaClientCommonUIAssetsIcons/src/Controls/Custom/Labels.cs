@@ -1,0 +1,67 @@
+using MivoRa.Client.Common.Enums;
+using Microsoft.UI.Xaml;
+using Microsoft.UI.Xaml.Controls;
+
+namespace MivoRa.Client.Common.UI.Controls.Custom
+{
+    /// <summary>A short label with an optional icon before it.</summary>
+    public partial class TagControl : UserControl
+    {
+        public static readonly DependencyProperty TextProperty = DependencyProperty.Register(
+            nameof(Text), typeof(string), typeof(TagControl), new PropertyMetadata(null, (d, e) => ((TagControl)d)._text.Text = (string?)e.NewValue));
+
+        public static readonly DependencyProperty IconProperty = DependencyProperty.Register(
+            nameof(Icon), typeof(IconElement), typeof(TagControl), new PropertyMetadata(null, (d, e) => ((TagControl)d)._icon.Content = e.NewValue));
+
+        private readonly TextBlock _text = new();
+        private readonly ContentPresenter _icon = new();
+
+        public TagControl()
+        {
+            Content = new StackPanel { Orientation = Orientation.Horizontal, Spacing = 4, Children = { _icon, _text } };
+        }
+
+        public string? Text
+        {
+            get => (string?)GetValue(TextProperty);
+            set => SetValue(TextProperty, value);
+        }
+
+        public IconElement? Icon
+        {
+            get => (IconElement?)GetValue(IconProperty);
+            set => SetValue(IconProperty, value);
+        }
+    }
+
+    /// <summary>A country's flag, shown as its code; a connection chosen some other way shows how.</summary>
+    public partial class SimpleCountryFlag : UserControl
+    {
+        public static readonly DependencyProperty CountryCodeProperty = DependencyProperty.Register(
+            nameof(CountryCode), typeof(string), typeof(SimpleCountryFlag), new PropertyMetadata(null, (d, _) => ((SimpleCountryFlag)d).Show()));
+
+        public static readonly DependencyProperty FlagTypeProperty = DependencyProperty.Register(
+            nameof(FlagType), typeof(FlagType), typeof(SimpleCountryFlag), new PropertyMetadata(FlagType.Country, (d, _) => ((SimpleCountryFlag)d).Show()));
+
+        private readonly TextBlock _text = new();
+
+        public SimpleCountryFlag()
+        {
+            Content = _text;
+        }
+
+        public string? CountryCode
+        {
+            get => (string?)GetValue(CountryCodeProperty);
+            set => SetValue(CountryCodeProperty, value);
+        }
+
+        public FlagType FlagType
+        {
+            get => (FlagType)GetValue(FlagTypeProperty);
+            set => SetValue(FlagTypeProperty, value);
+        }
+
+        private void Show() => _text.Text = FlagType == FlagType.Country ? CountryCode : FlagType.ToString();
+    }
+}
