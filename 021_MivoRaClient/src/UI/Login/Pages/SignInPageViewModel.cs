@@ -168,6 +168,12 @@ public partial class SignInPageViewModel : LoginPageViewModelBase
 
     private static async Task<ImageSource?> QrAsync(string url)
     {
+        // A WinUI bitmap can only be made on Windows; elsewhere (the tests) the page has no image.
+        if (!OperatingSystem.IsWindows())
+        {
+            return null;
+        }
+
         var bitmap = new BitmapImage();
         // ECC level M with 8 pixels per module; the PNG bytes are copied to a stream rewound to 0
         // before the bitmap reads it.
