@@ -34,7 +34,6 @@ sealed class StandInWorld : IAsyncDisposable
         return world;
     }
 
-    /// <param name="register">Registrations made after these (the app's views), so they win.</param>
     public IContainer Client(string storage = "Storage", Action<ContainerBuilder>? register = null)
     {
         IContainer container = ClientContainer.Build(b =>
