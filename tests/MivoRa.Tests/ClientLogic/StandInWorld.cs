@@ -75,7 +75,10 @@ sealed class StandInWorld : IAsyncDisposable
         foreach (IContainer container in _containers)
             await container.DisposeAsync();
         await Server.DisposeAsync();
-        Directory.Delete(Root, true);
+        // A background task of the client may still append its last log line.
+        for (int attempt = 0; ; attempt++)
+            try { Directory.Delete(Root, true); break; }
+            catch (IOException) when (attempt < 5) { await Task.Delay(200); }
     }
 
     private sealed record Configuration(string StorageFolder, ApiEnvironment Api) : IStaticConfiguration;
