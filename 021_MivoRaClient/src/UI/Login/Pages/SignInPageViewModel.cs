@@ -5,13 +5,10 @@ using CommunityToolkit.Mvvm.Input;
 
 using Windows.Storage.Streams;
 
-using MivoRa.Client.Common.Extensions;
-using MivoRa.Client.Common.Extensions.Windows;
 using MivoRa.Client.Contracts.Services.Browsing;
 using MivoRa.Client.UI.Login.Bases;
 using MivoRa.Client.Core.Bases;
 using MivoRa.Client.Core.Services.Navigation;
-using MivoRa.Client.Core.Services.Windows;
 using MivoRa.Client.Logic.Auth.Contracts;
 using MivoRa.Common.Core.Extensions;
 
@@ -171,6 +168,12 @@ public partial class SignInPageViewModel : LoginPageViewModelBase
 
     private static async Task<ImageSource?> QrAsync(string url)
     {
+        // A WinUI bitmap can only be made on Windows; elsewhere (the tests) the page has no image.
+        if (!OperatingSystem.IsWindows())
+        {
+            return null;
+        }
+
         var bitmap = new BitmapImage();
         // ECC level M with 8 pixels per module; the PNG bytes are copied to a stream rewound to 0
         // before the bitmap reads it.
