@@ -6,6 +6,7 @@ using MivoRa.Client.Logic.Auth.Sessions;
 using MivoRa.Client.Logic.Connection.Contracts;
 using MivoRa.Client.Logic.Connection.Contracts.Enums;
 using MivoRa.Client.Logic.Connection.Contracts.Messages;
+using MivoRa.Client.UI.Main.Home.Status;
 using MivoRa.Tests.ClientLogic;
 using MivoRa.Tests.TunnelRun;
 using MivoRa.Tunnel.Windows;
@@ -36,6 +37,9 @@ public class ServiceLinkTests(ITestOutputHelper output)
         Assert.Equal([ConnectionStatus.Connecting, ConnectionStatus.Connected], changes.Select(m => m.ConnectionStatus));
         Assert.Equal(TunnelRoute.Tunnel, manager.TunnelRoute);
         Assert.True(rig.Tunnel.Ip.LinkUp(WintunAdapter.Id));
+        var header = rig.Client.Resolve<ConnectionStatusHeaderViewModel>();
+        header.Activate();
+        Assert.Equal(("Protected", true), (header.ProtectionTitle, header.IsConnected));
     }
 
     [Fact]
