@@ -90,10 +90,10 @@ public sealed class GrpcServer(IVpnConnection connection, IMapper<VpnState, VpnS
 
 internal sealed class VpnServiceEndpoint : VpnService.VpnServiceBase
 {
-    private readonly IVpnConnection connection;
-    private readonly IMapper<VpnState, VpnStateMessage> states;
-    private readonly ILogger logger;
-    private readonly CancellationToken stopping;
+    private readonly IVpnConnection _connection;
+    private readonly IMapper<VpnState, VpnStateMessage> _states;
+    private readonly ILogger _logger;
+    private readonly CancellationToken _stopping;
 
     /// <summary>The tunnel's latest state, for a client that starts watching while a tunnel is up (a restarted client, another session's).</summary>
     private volatile VpnState? _last;
@@ -106,18 +106,18 @@ internal sealed class VpnServiceEndpoint : VpnService.VpnServiceBase
 
     public VpnServiceEndpoint(IVpnConnection connection, IMapper<VpnState, VpnStateMessage> states, ILogger logger, CancellationToken stopping)
     {
-        this.stopping = stopping;
-        this.connection = connection;
-        this.states = states;
-        this.logger = logger;
+        _stopping = stopping;
+        _connection = connection;
+        _states = states;
+        _logger = logger;
         _ = FollowAsync();
     }
 
     public override async Task<VpnStateReply> Connect(ConnectRequest request, ServerCallContext context)
     {
         TunnelRequest tunnel = ApiJson.Decode<TunnelRequest>(request.TunnelRequestJson);
-        logger.Info<AppLog>($"Connecting session {tunnel.Configuration.SessionId}.");
-        VpnState? ended = await connection.ConnectAsync(tunnel, context.CancellationToken);
+        _logger.Info<AppLog>($"Connecting session {tunnel.Configuration.SessionId}.");
+        VpnState? ended = await _connection.ConnectAsync(tunnel, context.CancellationToken);
         Tell(ended);
         return Reply(ended);
     }
@@ -125,25 +125,25 @@ internal sealed class VpnServiceEndpoint : VpnService.VpnServiceBase
     public override async Task<VpnStateReply> Disconnect(Empty request, ServerCallContext context)
     {
         // The connection hands the ended state back here rather than to its observers.
-        VpnState? ended = await connection.DisconnectAsync();
+        VpnState? ended = await _connection.DisconnectAsync();
         Tell(ended);
         return Reply(ended);
     }
 
     public override async Task ObserveStates(Empty request, IServerStreamWriter<VpnStateMessage> stream, ServerCallContext context)
     {
-        using CancellationTokenSource watching = CancellationTokenSource.CreateLinkedTokenSource(context.CancellationToken, stopping);
+        using CancellationTokenSource watching = CancellationTokenSource.CreateLinkedTokenSource(context.CancellationToken, _stopping);
         Channel<VpnState> watcher = Channel.CreateUnbounded<VpnState>();
         lock (_watchers)
             _watchers.Add(watcher);
         try
         {
             if (_last is { Status: not VpnStatus.NotConnected } last)
-                await stream.WriteAsync(states.Map(last));
+                await stream.WriteAsync(_states.Map(last));
             await foreach (VpnState state in watcher.Reader.ReadAllAsync(watching.Token))
-                await stream.WriteAsync(states.Map(state));
+                await stream.WriteAsync(_states.Map(state));
         }
-        catch (OperationCanceledException) when (stopping.IsCancellationRequested)
+        catch (OperationCanceledException) when (_stopping.IsCancellationRequested)
         {
         }
         finally
@@ -155,13 +155,14 @@ internal sealed class VpnServiceEndpoint : VpnService.VpnServiceBase
 
     public override Task<NetworkTrafficMessage> GetTraffic(Empty request, ServerCallContext context)
     {
-        NetworkTraffic traffic = connection.NetworkTraffic;
+        NetworkTraffic traffic = _connection.NetworkTraffic;
         return Task.FromResult(new NetworkTrafficMessage { BytesReceived = traffic.BytesReceived, BytesSent = traffic.BytesSent });
     }
 
+    /// <summary>Until the server stops: the connection outlives it and would keep this endpoint as an observer.</summary>
     private async Task FollowAsync()
     {
-        await foreach (VpnState state in connection.ObserveStatesAsync(CancellationToken.None))
+        await foreach (VpnState state in _connection.ObserveStatesAsync(_stopping))
             Tell(state);
     }
 
@@ -175,5 +176,5 @@ internal sealed class VpnServiceEndpoint : VpnService.VpnServiceBase
                 watcher.Writer.TryWrite(state);
     }
 
-    private VpnStateReply Reply(VpnState? ended) => ended is null ? new VpnStateReply() : new VpnStateReply { State = states.Map(ended) };
+    private VpnStateReply Reply(VpnState? ended) => ended is null ? new VpnStateReply() : new VpnStateReply { State = _states.Map(ended) };
 }

@@ -1,3 +1,5 @@
+using MivoRa.Update.Files.Downloadable;
+
 namespace MivoRa.Update.Contracts;
 
 /// <summary>

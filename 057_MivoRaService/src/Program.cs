@@ -1,6 +1,8 @@
 using MivoRa.Configurations.Contracts.Entities;
 using MivoRa.Configurations.Defaults;
 using MivoRa.IssueReporting.Static;
+using MivoRa.Logging;
+using MivoRa.Logging.Contracts.Events.AppLogs;
 using MivoRa.Observability;
 using MivoRa.Session.Bootstrap;
 using MivoRa.Vpn.Common;
@@ -24,11 +26,11 @@ public static class Program
         ApiEnvironment environment = ApiEnvironments.Current;
         Version version = typeof(Program).Assembly.GetName().Version ?? new Version(0, 0, 0, 0);
         string log = ServiceHost.LogFile;
-        Directory.CreateDirectory(Path.GetDirectoryName(log)!);
+        StructuredLogger logger = new(new LoggerConfiguration(log));
         using WindowsVpnConnection connection = TunnelComposition.Create(release, Path.Combine(release, "wintun.dll"), state,
             Environment.ProcessPath!, new BootstrapConfig(environment.ManifestPublicKeys, environment.ManifestEnvironment, environment.BootstrapUrls),
             environment.SeedManifest, environment.CreateHandler, null, version,
-            (line, failure) => File.AppendAllText(log, $"{DateTime.UtcNow:O} {(failure ? "ERROR" : "INFO")} {line}{Environment.NewLine}"));
+            (line, failure) => { if (failure) logger.Error<AppLog>(line); else logger.Info<AppLog>(line); });
 
         TaskCompletionSource stopped = new();
         Console.CancelKeyPress += (_, e) => { e.Cancel = true; stopped.TrySetResult(); };

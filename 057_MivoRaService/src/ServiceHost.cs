@@ -25,7 +25,7 @@ public sealed class ServiceHost : IAsyncDisposable
     /// <summary>Where the client reaches the service: the pipe on Windows, else the socket its settings name.</summary>
     public static string Endpoint => OperatingSystem.IsWindows() ? PIPE_NAME : ServiceEndpoint.SocketPath(ApiEnvironments.FilePath);
 
-    /// <summary>The service's log, one file a day.</summary>
+    /// <summary>The service's log, named by the day the service started.</summary>
     public static string LogFile => Path.Combine(DefaultConfiguration.ServiceLogsFolder, $"service-{DateTime.UtcNow:yyyy-MM-dd}.log");
 
     private ServiceHost(IContainer container) => _container = container;

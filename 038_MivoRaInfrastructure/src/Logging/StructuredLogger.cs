@@ -16,8 +16,10 @@ namespace MivoRa.Logging
             DefaultIgnoreCondition = JsonIgnoreCondition.WhenWritingNull,
         };
 
+        // One lock for every logger of the process: the service's host and its tunnel write one file.
+        private static readonly Lock _file = new();
+
         private readonly ILoggerConfiguration _configuration;
-        private readonly Lock _file = new();
 
         public StructuredLogger(ILoggerConfiguration configuration)
         {

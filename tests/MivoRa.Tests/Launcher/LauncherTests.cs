@@ -41,7 +41,9 @@ public class LauncherTests : IDisposable
     private void MakeClient(string version)
     {
         var exe = Path.Combine(Directory.CreateDirectory(Path.Combine(_root, version)).FullName, "MivoRa.Client.exe");
-        File.WriteAllText(exe, $"#!/bin/sh\nIFS='|'; echo \"$*\" > '{Path.Combine(_root, "started-" + version)}'\n");
+        var started = Path.Combine(_root, "started-" + version);
+        // Written aside and moved, so the test never reads the file before the arguments are in it.
+        File.WriteAllText(exe, $"#!/bin/sh\nIFS='|'; echo \"$*\" > '{started}.tmp' && mv '{started}.tmp' '{started}'\n");
         File.SetUnixFileMode(exe, UnixFileMode.UserRead | UnixFileMode.UserWrite | UnixFileMode.UserExecute);
     }
 
