@@ -6,6 +6,7 @@ using MivoRa.Logging.Contracts.Events.AppLogs;
 using MivoRa.Observability;
 using MivoRa.Session.Bootstrap;
 using MivoRa.Vpn.Common;
+using System.ServiceProcess;
 
 namespace MivoRa.Service;
 
@@ -33,11 +34,27 @@ public static class Program
             (line, failure) => { if (failure) logger.Error<AppLog>(line); else logger.Info<AppLog>(line); });
 
         TaskCompletionSource stopped = new();
+        TaskCompletionSource finished = new();
         Console.CancelKeyPress += (_, e) => { e.Cancel = true; stopped.TrySetResult(); };
         AppDomain.CurrentDomain.ProcessExit += (_, _) => stopped.TrySetResult();
+        // Started by the service manager, the service answers it on a thread of its own; its stop
+        // ends the service as Ctrl+C does.
+        if (!Environment.UserInteractive)
+            new Thread(() => ServiceBase.Run(new ServiceControl(stopped, finished.Task))).Start();
         await using (await ServiceHost.StartAsync(connection, ServiceHost.Endpoint, log))
             await stopped.Task;
         await connection.DisconnectAsync();
+        finished.TrySetResult();
         return 0;
+    }
+
+    /// <summary>"MivoRa Service" as the service manager runs it; a stop returns once the tunnel is down.</summary>
+    private sealed class ServiceControl(TaskCompletionSource stop, Task finished) : ServiceBase
+    {
+        protected override void OnStop()
+        {
+            stop.TrySetResult();
+            finished.Wait();
+        }
     }
 }
