@@ -38,7 +38,7 @@ public static class ClientContainer
         builder.RegisterModule<ClientFilesModule>();
         builder.RegisterModule<UnsecureWifiDetectionModule>();
 
-        // The client's log sits beside its storage folder, one file a day.
+        // The client's log sits beside its storage folder, named by the day the client starts.
         builder.RegisterLoggerConfiguration(configuration => Path.Combine(
             Path.GetDirectoryName(Path.GetFullPath(configuration.StorageFolder))!, "Logs", $"client-{DateTime.UtcNow:yyyy-MM-dd}.log"));
         builder.RegisterType<ServersLoader>().AsImplementedInterfaces().SingleInstance();

@@ -1,7 +1,6 @@
 using Microsoft.UI.Text;
 using Microsoft.UI.Xaml;
 using Microsoft.UI.Xaml.Controls;
-using Microsoft.UI.Xaml.Controls.Primitives;
 
 namespace MivoRa.Client.Common.UI.Controls.Custom
 {
@@ -26,9 +25,6 @@ namespace MivoRa.Client.Common.UI.Controls.Custom
             nameof(IsActive), typeof(bool), typeof(WidgetButton), new PropertyMetadata(false,
                 (d, e) => ((WidgetButton)d).FontWeight = (bool)e.NewValue ? FontWeights.Bold : FontWeights.Normal));
 
-        public static readonly DependencyProperty OnHoverFlyoutProperty = DependencyProperty.Register(
-            nameof(OnHoverFlyout), typeof(FlyoutBase), typeof(WidgetButton), new PropertyMetadata(null));
-
         public WidgetButton()
         {
             DefaultStyleKey = typeof(Button);
@@ -44,19 +40,6 @@ namespace MivoRa.Client.Common.UI.Controls.Custom
         {
             get => (bool)GetValue(IsActiveProperty);
             set => SetValue(IsActiveProperty, value);
-        }
-
-        /// <summary>A flyout shown while the pointer is over the button.</summary>
-        public FlyoutBase? OnHoverFlyout
-        {
-            get => (FlyoutBase?)GetValue(OnHoverFlyoutProperty);
-            set => SetValue(OnHoverFlyoutProperty, value);
-        }
-
-        protected override void OnPointerEntered(Microsoft.UI.Xaml.Input.PointerRoutedEventArgs e)
-        {
-            base.OnPointerEntered(e);
-            OnHoverFlyout?.ShowAt(this);
         }
     }
 }

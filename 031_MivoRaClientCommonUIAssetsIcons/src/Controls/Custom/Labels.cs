@@ -4,33 +4,23 @@ using Microsoft.UI.Xaml.Controls;
 
 namespace MivoRa.Client.Common.UI.Controls.Custom
 {
-    /// <summary>A short label with an optional icon before it.</summary>
+    /// <summary>A short label.</summary>
     public partial class TagControl : UserControl
     {
         public static readonly DependencyProperty TextProperty = DependencyProperty.Register(
             nameof(Text), typeof(string), typeof(TagControl), new PropertyMetadata(null, (d, e) => ((TagControl)d)._text.Text = (string?)e.NewValue));
 
-        public static readonly DependencyProperty IconProperty = DependencyProperty.Register(
-            nameof(Icon), typeof(IconElement), typeof(TagControl), new PropertyMetadata(null, (d, e) => ((TagControl)d)._icon.Content = e.NewValue));
-
         private readonly TextBlock _text = new();
-        private readonly ContentPresenter _icon = new();
 
         public TagControl()
         {
-            Content = new StackPanel { Orientation = Orientation.Horizontal, Spacing = 4, Children = { _icon, _text } };
+            Content = _text;
         }
 
         public string? Text
         {
             get => (string?)GetValue(TextProperty);
             set => SetValue(TextProperty, value);
-        }
-
-        public IconElement? Icon
-        {
-            get => (IconElement?)GetValue(IconProperty);
-            set => SetValue(IconProperty, value);
         }
     }
 

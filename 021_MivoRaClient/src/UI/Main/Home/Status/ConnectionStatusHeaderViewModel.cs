@@ -33,10 +33,4 @@ public class ConnectionStatusHeaderViewModel(IConnectionManager connectionManage
         base.OnActivated();
         InvalidateAllProperties();
     }
-
-    protected override void OnLanguageChanged()
-    {
-        base.OnLanguageChanged();
-        InvalidateAllProperties();
-    }
 }

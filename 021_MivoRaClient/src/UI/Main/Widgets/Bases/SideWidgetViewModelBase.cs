@@ -46,11 +46,5 @@ public abstract partial class SideWidgetViewModelBase : ActivatableViewModelBase
         MainViewNavigator.Navigated -= OnNavigated;
     }
 
-    protected override void OnLanguageChanged()
-    {
-        base.OnLanguageChanged();
-        OnPropertyChanged(nameof(Header));
-    }
-
     private void OnNavigated(object? sender, EventArgs e) => ExecuteOnUIThreadIfActive(InvalidateIsSelected);
 }
