@@ -10,6 +10,7 @@ using MivoRa.Client.Logic.Auth.Contracts;
 using MivoRa.Client.Logic.Connection.Contracts;
 using MivoRa.Client.Logic.Connection.Contracts.Enums;
 using MivoRa.Client.Logic.Connection.Contracts.Messages;
+using MivoRa.Client.Logic.Servers.Contracts;
 using MivoRa.Client.Services.Activation;
 using MivoRa.Client.UI.Dialogs.Tray.Pages;
 using MivoRa.Client.UI.Login.Pages;
@@ -32,11 +33,16 @@ public class ClientAppTests
             register?.Invoke(b);
         });
 
+    /// Signed in, and what signing in sets off (the account, the catalog) has landed before the world
+    /// and its HTTP clients go.
+    private static Task SignedIn(IContainer client) => Until(() => client.Resolve<IUserAuthenticator>().IsLoggedIn
+        && client.Resolve<IAccountService>().Current is not null && client.Resolve<IServersLoader>().HasAnyCountries());
+
     [Fact]
     public async Task EmailSignInThroughTheSignInPages()
     {
         await using var world = await StartAsync();
-        world.State.ResendAfter = TimeSpan.FromSeconds(2);
+        world.State.ResendAfter = TimeSpan.FromSeconds(3);
         var client = Views(world);
         var page = client.Resolve<SignInPageViewModel>();
         Assert.False(page.SendCodeCommand.CanExecute(null));
@@ -62,7 +68,7 @@ public class ClientAppTests
         Assert.Equal("That code is not right. Check it and try again.", code.ErrorMessage);
         Assert.Equal("", code.Code);
         code.Code = right;
-        await Until(() => client.Resolve<IUserAuthenticator>().IsLoggedIn);
+        await SignedIn(client);
         code.Deactivate();
     }
 
@@ -90,7 +96,7 @@ public class ClientAppTests
         page.ShowNewLinkCodeCommand.Execute(null);
         await Until(() => !page.IsLinkDeclined && page.HasLinkCode && flow.State.UserCode != first);
         (await phone.PostAsJsonAsync("standin/link/approve", new { user_code = flow.State.UserCode, email = "lin@example.com" })).EnsureSuccessStatusCode();
-        await Until(() => client.Resolve<IUserAuthenticator>().IsLoggedIn);
+        await SignedIn(client);
         page.Deactivate();
     }
 
