@@ -1,4 +1,3 @@
-using System.Runtime.InteropServices;
 using Microsoft.Win32;
 using MivoRa.OperatingSystems.NRPT.Contracts;
 
@@ -14,9 +13,6 @@ public class NrptInvoker : INrptInvoker
     // ConfigOptions 8: the rule names generic DNS servers.
     private const int GenericDnsServers = 8;
 
-    [DllImport("dnsapi.dll", ExactSpelling = true)]
-    private static extern bool DnsFlushResolverCache();
-
     public bool CreateRule(string dnsServers)
     {
         if (!OperatingSystem.IsWindows()) return false;
@@ -30,7 +26,7 @@ public class NrptInvoker : INrptInvoker
             key.SetValue("IPSECCARestriction", "", RegistryValueKind.String);
         }
         catch (Exception e) when (Refused(e)) { return false; }
-        return Flushed();
+        return true;
     }
 
     public bool DeleteRule()
@@ -38,15 +34,8 @@ public class NrptInvoker : INrptInvoker
         if (!OperatingSystem.IsWindows()) return false;
         try { Registry.LocalMachine.DeleteSubKeyTree(RuleKey, false); }
         catch (Exception e) when (Refused(e)) { return false; }
-        return Flushed();
+        return true;
     }
 
     private static bool Refused(Exception e) => e is UnauthorizedAccessException or IOException or System.Security.SecurityException;
-
-    /// <summary>Answers cached before the change would otherwise outlive it.</summary>
-    private static bool Flushed()
-    {
-        DnsFlushResolverCache();
-        return true;
-    }
 }

@@ -12,7 +12,7 @@ using MivoRa.Session.Vpn;
 
 namespace MivoRa.StandIns;
 
-public sealed class HubStandIn(IIssuedSessions sessions) : IDisposable
+public sealed class HubStandIn(Leases sessions) : IDisposable
 {
     private static readonly IPEndPoint Responder = new(new IPAddress([100, 127, 255, 254]), 80);
     private static readonly Dictionary<string, byte> Inbound = new() { ["reality"] = 1, ["xhttp"] = 2, ["hysteria2"] = 3 };

@@ -41,7 +41,7 @@ public sealed class IpHelperStandIn : IIpHelper
 
     public bool DeleteRoute(Route route) { lock (gate) return routes.Remove(route); }
 
-    public (long Received, long Packets, long Sent) Counters(Guid interfaceId) { lock (gate) return Links.GetValueOrDefault(interfaceId); }
-    public bool LinkUp(Guid interfaceId) { lock (gate) return Links.ContainsKey(interfaceId); }
+    public (long Received, long Packets, long Sent) Counters(Guid interfaceId) { lock (Links) return Links.GetValueOrDefault(interfaceId); }
+    public bool LinkUp(Guid interfaceId) { lock (Links) return Links.ContainsKey(interfaceId); }
     public bool Present(Guid interfaceId) { lock (Adapters) return Adapters.Contains(interfaceId); }
 }

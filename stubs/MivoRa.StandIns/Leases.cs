@@ -11,17 +11,12 @@ public sealed record IssuedSession(string SessionId, string CredentialId, string
     public DateTimeOffset ExpiresAt { get; set; }
 }
 
-/// <summary>The sessions the hub, the exit and the trace page answer for.</summary>
-public interface IIssuedSessions
-{
-    IEnumerable<IssuedSession> Issued { get; }
-}
-
-public sealed class Leases : IIssuedSessions
+public sealed class Leases
 {
     private readonly ConcurrentDictionary<string, IssuedSession> sessions = new();
     private int exits;
 
+    /// <summary>The sessions the hub, the exit and the trace page answer for.</summary>
     public IEnumerable<IssuedSession> Issued => sessions.Values;
 
     public IssuedSession Issue(string country, TimeSpan lease)

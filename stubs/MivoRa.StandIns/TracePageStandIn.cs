@@ -9,10 +9,10 @@ namespace MivoRa.StandIns;
 
 public sealed class TracePageStandIn : IDisposable
 {
-    private readonly IIssuedSessions sessions;
+    private readonly Leases sessions;
     private readonly TcpListener listener = new(IPAddress.Loopback, 0);
 
-    public TracePageStandIn(IIssuedSessions sessions)
+    public TracePageStandIn(Leases sessions)
     {
         this.sessions = sessions;
         listener.Start();

@@ -12,13 +12,13 @@ using MivoRa.Vpn.Common;
 namespace MivoRa.StandIns;
 
 public sealed record TunnelStandIns(WindowsVpnConnection Connection, IpHelperStandIn Ip, HevStandIn Hev,
-    PhysicalNetworkStandIn Physical, TcpListenersStandIn Listeners)
+    TcpListenersStandIn Listeners)
 {
     /// <summary>The xray stand-in beside this assembly (the tests and the service reference it).</summary>
     public static string XrayPath => Path.Combine(AppContext.BaseDirectory, "MivoRa.XrayStandIn");
 
     public static TunnelStandIns Create(string stateDirectory, BootstrapConfig bootstrap, string? seedManifest,
-        Func<SocketsHttpHandler> createHandler, Version version, Action<string, bool> log, Func<string, string>? failureId = null)
+        Func<SocketsHttpHandler> createHandler, Version version, Action<string, bool> log)
     {
         Directory.CreateDirectory(stateDirectory);
         var clientHeader = TunnelComposition.ClientHeader(version);
@@ -41,7 +41,7 @@ public sealed record TunnelStandIns(WindowsVpnConnection Connection, IpHelperSta
             context => new LiveLinks(context, physical, clientHeader, createHandler), Log);
 
         // Network changes are the stand-ins' to tell (Physical), not this machine's.
-        return new(new WindowsVpnConnection((request, publish) => new TunnelSession(request, parts, publish), _ => () => { }, failureId),
-            ip, hev, physical, listeners);
+        return new(new WindowsVpnConnection((request, publish) => new TunnelSession(request, parts, publish), _ => () => { }),
+            ip, hev, listeners);
     }
 }

@@ -7,20 +7,16 @@ namespace MivoRa.StandIns;
 public sealed class WintunStandIn(IpHelperStandIn ip) : IWintun
 {
     private static long luids;
-
-    public ulong Luid { get; private set; }
-
     private Guid id;
 
     public Task<ulong> Create(string name, Guid id)
     {
         lock (ip.Adapters) ip.Adapters.Add(this.id = id);
-        return Task.FromResult(Luid = (ulong)Interlocked.Increment(ref luids) << 24);
+        return Task.FromResult((ulong)Interlocked.Increment(ref luids) << 24);
     }
 
     public void Close()
     {
         lock (ip.Adapters) ip.Adapters.Remove(id);
-        Luid = 0;
     }
 }

@@ -13,7 +13,8 @@ public class TunnelEndTests
     [Fact]
     public void RoutesPinnedBeforeACrashAreCleanedAtTheNextStart()
     {
-        var path = Path.Combine(Directory.CreateTempSubdirectory().FullName, "routes.json");
+        var dir = Directory.CreateTempSubdirectory().FullName;
+        var path = Path.Combine(dir, "routes.json");
         var ip = new IpHelperStandIn();
         var gateway = IPAddress.Parse("192.168.1.1");
         var physical = new Route(IPAddress.Any, 0, 3, gateway);
@@ -31,6 +32,7 @@ public class TunnelEndTests
         Assert.DoesNotContain(pin, ip.Routes);
         Assert.Contains(physical, ip.Routes);
         Assert.Empty(new RouteJournal(path).Read());
+        Directory.Delete(dir, true);
     }
 
     [Fact]
