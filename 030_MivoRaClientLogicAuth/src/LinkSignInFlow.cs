@@ -161,7 +161,7 @@ public partial class LinkSignInFlow : ILinkSignInFlow {
 	/// <param name="state">The new step.</param>
 	/// <remarks>Nothing is said where the step did not change, so retried waits and re-shown codes do not repaint anything.</remarks>
 	void Update(LinkSignInState state) {
-		// Equality compares the step with its shown values, so repeated WAITING or UNREACHABLE
+		// Equality compares the step with its shown values, so repeated AwaitingApproval or Failed
 		// updates with the same code raise no event.
 		if (state == State)
 			return;

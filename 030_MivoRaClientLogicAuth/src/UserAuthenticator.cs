@@ -156,7 +156,7 @@ public class UserAuthenticator : IUserAuthenticator,
         // sign-out would finish this session from beneath it.
         Volatile.Write(ref _cutShortSignOut, 0);
 
-        // Authenticating is set before the old tunnel is ended, so that tunnel's disconnect
+        // LoggingIn is set before the old tunnel is ended, so that tunnel's disconnect
         // arrives while a sign-in is in progress.
         SetAuthenticationStatus(AuthenticationStatus.LoggingIn);
 

@@ -4,7 +4,6 @@ using MivoRa.Client.EventMessaging.Contracts;
 using MivoRa.Client.Logic.Auth.Contracts.Messages;
 using MivoRa.Client.Logic.Auth.Contracts.Models;
 using MivoRa.Client.Logic.Auth.Sessions;
-using MivoRa.Observability;
 using MivoRa.Session;
 using MivoRa.Session.Vpn;
 using ApiException = MivoRa.Client.Logic.Auth.Contracts.Models.ApiException;
@@ -166,7 +165,6 @@ public sealed class ApiClient(
                     // The tokens go before the notice is sent: the sign-out it starts acts only
                     // once they are gone.
                     sessions.Save(stored with { Tokens = null });
-                    Reporting.Breadcrumb("token refresh refused: signed out by the server", "auth");
                     events.Send(new SignedOutByServerMessage());
                 }
                 throw refusal;

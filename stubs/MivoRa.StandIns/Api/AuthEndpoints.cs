@@ -56,7 +56,7 @@ internal static class AuthEndpoints
                     state.Challenges.Remove(body.ChallengeId);
                     return Wire.Error(401, "code_expired", "This code has expired.");
                 }
-                if (!CryptographicOperations.FixedTimeEquals(System.Text.Encoding.UTF8.GetBytes(body.Code ?? ""), System.Text.Encoding.UTF8.GetBytes(challenge.Code)))
+                if (body.Code != challenge.Code)
                 {
                     // The challenge goes with its last try, as the client counts it.
                     if (++challenge.Refused >= CodeTries)
