@@ -41,6 +41,8 @@ public sealed class VpnServiceCaller : IConnectionManager, IDisposable
     private readonly CancellationTokenSource _stop = new();
     private readonly Lock _gate = new();
     private VpnStatus _status = VpnStatus.NotConnected;
+    // The service sends an end both in its reply and to every watcher: each end is taken once.
+    private VpnStateMessage? _last;
     private volatile bool _preparing;
 
     public VpnServiceCaller(ITunnelRequestSource requests, ILeaseReleases releases, IEventMessageSender events, ILogger logger)
@@ -157,6 +159,9 @@ public sealed class VpnServiceCaller : IConnectionManager, IDisposable
         bool changed;
         lock (_gate)
         {
+            if (message.Equals(_last))
+                return;
+            _last = message;
             changed = _status != state.Status;
             _status = state.Status;
         }

@@ -64,9 +64,9 @@ public class ClientAppTests
         // A wrong code typed to its full length is sent, and its error shown; the right one signs in.
         string right = world.Code("amy@example.com");
         code.Code = right == "000000" ? "111111" : "000000";
-        await Until(() => code.HasError && !code.IsBusy);
+        // The page clears the wrong code once it hears the attempt ended, just after the flow's state.
+        await Until(() => code.HasError && !code.IsBusy && code.Code == "");
         Assert.Equal("That code is not right. Check it and try again.", code.ErrorMessage);
-        Assert.Equal("", code.Code);
         code.Code = right;
         await SignedIn(client);
         code.Deactivate();

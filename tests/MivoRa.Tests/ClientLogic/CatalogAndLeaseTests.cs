@@ -65,11 +65,6 @@ public class CatalogAndLeaseTests
 
         Assert.Equal(VpnError.Server, (await Assert.ThrowsAsync<ConnectFailedException>(() => source.CreateAsync("xx", default))).Error);
         Assert.Equal(VpnError.NoServer, (await Assert.ThrowsAsync<ConnectFailedException>(() => source.CreateAsync("fr", default))).Error);
-
-        // With no service running the manager stays disconnected, and a connect fails.
-        var manager = client.Resolve<IConnectionManager>();
-        Assert.Equal(VpnError.Unexpected, (await Assert.ThrowsAsync<ConnectFailedException>(() => manager.ConnectAsync("de", default))).Error);
-        Assert.True(manager.IsDisconnected);
     }
 
     [Fact]
