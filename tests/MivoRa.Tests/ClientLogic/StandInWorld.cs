@@ -2,6 +2,7 @@ using Autofac;
 using CommunityToolkit.Mvvm.Messaging;
 using MivoRa.Client;
 using MivoRa.Client.Localization.Contracts;
+using MivoRa.Client.Logic.Auth.Contracts;
 using MivoRa.Client.Logic.Auth.Sessions;
 using MivoRa.Configurations.Contracts;
 using MivoRa.Configurations.Contracts.Entities;
@@ -80,7 +81,13 @@ sealed class StandInWorld : IAsyncDisposable
     public async ValueTask DisposeAsync()
     {
         foreach (IContainer container in _containers)
+        {
+            // Signing in sets off an account refresh that no one awaits: it ends before its HTTP client goes.
+            for (var waited = 0; waited < 5000 && container.Resolve<IUserAuthenticator>().IsLoggedIn
+                && container.Resolve<IAccountService>().Current is null; waited += 50)
+                await Task.Delay(50);
             await container.DisposeAsync();
+        }
         await Server.DisposeAsync();
         // A background task of the client may still append its last log line.
         for (int attempt = 0; ; attempt++)
