@@ -28,7 +28,7 @@ public sealed record Link(string UserCode, string PollSecret, DateTimeOffset Exp
     public Account? Approver { get; set; }
 }
 
-public sealed record Lease(string Id, Account Account, TunnelConfiguration Config, DateTimeOffset CreatedAt)
+public sealed record Lease(string Id, Account Account, Guid DeviceId, TunnelConfiguration Config, DateTimeOffset CreatedAt)
 {
     public string State { get; set; } = "pending";
     public string? End { get; set; }

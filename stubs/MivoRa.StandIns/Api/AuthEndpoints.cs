@@ -1,5 +1,6 @@
 // Stands in for the API's sign-in: email codes (printed to the log instead of mailed), link
-// sign-in with a stand-in-only approve/decline of a user code, token refresh and logout.
+// sign-in with a stand-in-only approve/decline of a user code, token refresh and logout (which ends
+// the device's leases).
 using System.Security.Cryptography;
 using System.Text.RegularExpressions;
 using Microsoft.AspNetCore.Builder;
@@ -134,7 +135,12 @@ internal static class AuthEndpoints
             lock (state.Gate)
             {
                 if (state.RefreshTokens.TryGetValue(token, out Grant? grant))
+                {
                     state.Revoke(grant.Lineage);
+                    // The device's leases end with its sign-out: the client drops their releases then.
+                    foreach (Lease lease in state.Connections.Values.Where(l => l.State != "deleted" && l.Account == grant.Account && l.DeviceId == grant.DeviceId))
+                        ConnectionEndpoints.Release(server, lease, null, null);
+                }
                 return Results.NoContent();
             }
         });

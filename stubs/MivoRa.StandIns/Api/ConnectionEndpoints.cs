@@ -1,5 +1,6 @@
 // Stands in for the API's connection leases: create (once per Idempotency-Key), get — pending
 // until the stand-in's activation time has passed, then active — and delete with the client's end.
+// A sign-out (AuthEndpoints' logout) releases the leases its device still holds.
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Routing;
@@ -39,7 +40,7 @@ internal static class ConnectionEndpoints
                 string id = issued.SessionId;
                 DateTimeOffset now = DateTimeOffset.UtcNow;
                 ValueList<TransportEndpoint> endpoints = [.. state.Endpoints[country], .. state.Unlisted.GetValueOrDefault(country) ?? []];
-                Lease lease = new(id, grant.Account, new TunnelConfiguration(1, id, issued.ExpiresAt, country,
+                Lease lease = new(id, grant.Account, grant.DeviceId, new TunnelConfiguration(1, id, issued.ExpiresAt, country,
                     issued.CredentialId, endpoints, state.DnsServers, 1400, false, issued.RenewalToken), now);
                 state.Connections[id] = lease;
                 state.IdempotencyKeys[key] = id;
@@ -69,14 +70,21 @@ internal static class ConnectionEndpoints
                     return Wire.Unauthenticated();
                 if (!state.Connections.TryGetValue(id, out Lease? lease) || lease.Account != grant.Account || lease.State == "deleted")
                     return Wire.Error(404, "not_found", "No such connection.");
-                lease.State = "deleted";
-                state.Leases.End(id);
-                lease.End = context.Request.Headers[ClientEnd.EndHeader].FirstOrDefault();
-                lease.Failure = context.Request.Headers[ClientEnd.FailureHeader].FirstOrDefault();
-                server.Log($"connection {id} released: {lease.End ?? "no end"}");
+                Release(server, lease, context.Request.Headers[ClientEnd.EndHeader].FirstOrDefault(),
+                    context.Request.Headers[ClientEnd.FailureHeader].FirstOrDefault());
                 return Results.NoContent();
             }
         });
+    }
+
+    /// <summary>Ends a lease and its session, with the end its client reported (none at a sign-out).</summary>
+    public static void Release(ApiServer server, Lease lease, string? end, string? failure)
+    {
+        lease.State = "deleted";
+        server.State.Leases.End(lease.Id);
+        lease.End = end;
+        lease.Failure = failure;
+        server.Log($"connection {lease.Id} released: {end ?? "no end"}");
     }
 
     private static object Shown(Lease lease) => new { lease.Id, lease.State, lease.Config, ExpiresAt = lease.Config.ExpiresAt };

@@ -69,6 +69,9 @@ public class ServiceLinkTests(ITestOutputHelper output)
         Assert.False(client.Resolve<ISessionStore>().Load().SigningOut);
         Assert.True(manager.IsDisconnected);
         Assert.False(rig.Tunnel.Ip.LinkUp(WintunAdapter.Id));
+        // Its release was dropped with the tokens: the server's logout ended the lease.
+        var lease = rig.World.State.Connections.Values.Single();
+        Assert.Equal(("deleted", null), (lease.State, lease.End));
 
         await SignInTests.SignInAsync(rig.World, client, "again@example.com");
         await manager.ConnectAsync("de", default);
