@@ -100,6 +100,8 @@ public partial class LinkSignInFlow : ILinkSignInFlow {
 				continue;
 			} catch (ApiException e) when (e.Status == HttpStatusCode.Forbidden) {
 				Update(new(LinkSignInStep.Declined,
+				           code.UserCode,
+				           code.Url,
 				           ErrorText: e.Message));
 
 				// The server refused the code for good; its message is all that is left to show.
@@ -129,7 +131,7 @@ public partial class LinkSignInFlow : ILinkSignInFlow {
 					return true;
 
 				case "declined":
-					Update(new(LinkSignInStep.Declined));
+					Update(new(LinkSignInStep.Declined, code.UserCode, code.Url));
 
 					return true;
 

@@ -91,7 +91,10 @@ public class ClientAppTests
         (await phone.PostAsJsonAsync("standin/link/decline", new { user_code = first })).EnsureSuccessStatusCode();
         await Until(() => page.IsLinkDeclined);
         Assert.True(page.IsLinkOffered);
-        Assert.NotEqual("On your signed-in device, open the link page and enter this code.", page.LinkMessage);
+        // The declined code stays on display beside the decline line.
+        Assert.True(page.HasLinkCode);
+        Assert.Equal($"{first[..4]} {first[4..]}", page.LinkCode);
+        Assert.Equal("The sign-in was declined on the other device.", page.LinkMessage);
 
         page.ShowNewLinkCodeCommand.Execute(null);
         await Until(() => !page.IsLinkDeclined && page.HasLinkCode && flow.State.UserCode != first);
