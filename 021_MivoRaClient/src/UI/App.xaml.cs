@@ -36,7 +36,18 @@ public partial class App : Application
 
         _mainWindow = new MainWindow();
         _trayWindow = new TrayAppWindow();
-        GetService<MainWindowActivator>().ActivationRequested += (_, _) => _mainWindow.Activate();
+        // The tray window keeps the app running: closing the main window hides it, and the tray's
+        // "Open" shows it again.
+        _mainWindow.AppWindow.Closing += (window, closing) =>
+        {
+            closing.Cancel = true;
+            window.Hide();
+        };
+        GetService<MainWindowActivator>().ActivationRequested += (_, _) =>
+        {
+            _mainWindow.AppWindow.Show();
+            _mainWindow.Activate();
+        };
 
         _mainWindow.Activate();
         _trayWindow.Activate();
