@@ -8,7 +8,7 @@ public static class SearchMatcher
 {
     public static string NormalizeInput(string? input) => input?.Trim() ?? string.Empty;
 
-    public static bool MatchesCountry(Country country, string? name, string input) =>
+    public static bool MatchesCountry(Country country, string name, string input) =>
         country.Code.Equals(input, StringComparison.OrdinalIgnoreCase)
-        || (name?.Contains(input, StringComparison.CurrentCultureIgnoreCase) ?? false);
+        || name.Contains(input, StringComparison.CurrentCultureIgnoreCase);
 }

@@ -31,18 +31,20 @@ public partial class App : Application
 
     protected override void OnLaunched(LaunchActivatedEventArgs args)
     {
-        // Built on the UI thread, so the dispatcher the view models marshal to is this thread's.
+        // Built, and its views resolved, on the UI thread: the dispatcher the view models marshal to
+        // is this thread's.
         _container = ClientContainer.Build(builder => builder.RegisterModule<ViewsModule>());
 
         _mainWindow = new MainWindow();
         _trayWindow = new TrayAppWindow();
-        // The tray window keeps the app running: closing the main window hides it, and the tray's
-        // "Open" shows it again.
+        // The tray window keeps the app running: closing the main window hides it, and the "Open"
+        // of the tray's sign-in page shows it again. Closing the tray window ends the app.
         _mainWindow.AppWindow.Closing += (window, closing) =>
         {
             closing.Cancel = true;
             window.Hide();
         };
+        _trayWindow.Closed += (_, _) => Exit();
         GetService<MainWindowActivator>().ActivationRequested += (_, _) =>
         {
             _mainWindow.AppWindow.Show();

@@ -11,7 +11,7 @@ namespace MivoRa.Client.Common.UI.Converters
             value is true ? Visibility.Visible : Visibility.Collapsed;
 
         public object ConvertBack(object value, Type targetType, object parameter, string language) =>
-            value is Visibility.Visible;
+            throw new NotSupportedException();
     }
 
     public partial class NotBooleanToVisibilityConverter : IValueConverter
@@ -20,7 +20,7 @@ namespace MivoRa.Client.Common.UI.Converters
             value is true ? Visibility.Collapsed : Visibility.Visible;
 
         public object ConvertBack(object value, Type targetType, object parameter, string language) =>
-            value is Visibility.Collapsed;
+            throw new NotSupportedException();
     }
 
     public partial class NotNullToVisibilityConverter : IValueConverter
@@ -38,7 +38,7 @@ namespace MivoRa.Client.Common.UI.Converters
             new SolidColorBrush((Color)value);
 
         public object ConvertBack(object value, Type targetType, object parameter, string language) =>
-            ((SolidColorBrush)value).Color;
+            throw new NotSupportedException();
     }
 
     /// <summary>The colour moved towards white by the parameter (0–255).</summary>

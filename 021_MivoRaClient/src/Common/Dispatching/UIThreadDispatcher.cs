@@ -3,7 +3,7 @@ namespace MivoRa.Client.Common.Dispatching
     public interface IUIThreadDispatcher
     {
         /// <summary>Runs the action on the UI thread: at once when called there, else queued.</summary>
-        bool TryEnqueue(Action action);
+        void TryEnqueue(Action action);
 
         /// <summary>A stopped timer whose ticks are raised on the UI thread.</summary>
         IDispatcherTimer GetTimer(TimeSpan interval);
@@ -25,7 +25,7 @@ namespace MivoRa.Client.Common.Dispatching
     /// </summary>
     public class UIThreadDispatcher(SynchronizationContext? context) : IUIThreadDispatcher
     {
-        public bool TryEnqueue(Action action)
+        public void TryEnqueue(Action action)
         {
             if (context is null || SynchronizationContext.Current == context)
             {
@@ -35,8 +35,6 @@ namespace MivoRa.Client.Common.Dispatching
             {
                 context.Post(_ => action(), null);
             }
-
-            return true;
         }
 
         public IDispatcherTimer GetTimer(TimeSpan interval) => new DispatcherTimer(this, interval);

@@ -1,18 +1,7 @@
-using Microsoft.UI.Xaml.Controls;
-using Microsoft.UI.Xaml.Markup;
-using Microsoft.UI.Xaml.Media;
+using MivoRa.Client.Common.UI.Assets.Icons.Base;
 
 namespace MivoRa.Client.Common.UI.Assets.Icons.PathIcons
 {
-    /// <summary>An icon drawn from one path, given in path markup.</summary>
-    public partial class CustomPathIcon : PathIcon
-    {
-        protected CustomPathIcon(string data)
-        {
-            Data = (Geometry)XamlBindingHelper.ConvertValue(typeof(Geometry), data);
-        }
-    }
-
     /// <summary>A closed padlock: protected.</summary>
     public partial class LockFilled() : CustomPathIcon("M5,7 V5 A3,3 0 0 1 11,5 V7 H12 V15 H4 V7 Z M6.5,7 H9.5 V5 A1.5,1.5 0 0 0 6.5,5 Z");
 
