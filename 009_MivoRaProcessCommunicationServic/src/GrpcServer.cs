@@ -1,4 +1,7 @@
+using System.IO.Pipes;
 using System.Runtime.Versioning;
+using System.Security.AccessControl;
+using System.Security.Principal;
 using System.Threading.Channels;
 using Google.Protobuf.WellKnownTypes;
 using Grpc.Core;
@@ -44,6 +47,17 @@ public sealed class GrpcServer(IVpnConnection connection, IMapper<VpnState, VpnS
     {
         WebApplicationBuilder builder = WebApplication.CreateSlimBuilder();
         builder.Logging.ClearProviders();
+        if (OperatingSystem.IsWindows())
+        {
+            // The service runs as LocalSystem, its clients as the signed-in users: the pipe is not
+            // kept to the service's own account, as Kestrel keeps it by default.
+            PipeSecurity access = PipeAccess();
+            builder.WebHost.UseNamedPipes(pipes =>
+            {
+                pipes.CurrentUserOnly = false;
+                pipes.PipeSecurity = access;
+            });
+        }
         builder.WebHost.ConfigureKestrel(kestrel =>
         {
             if (OperatingSystem.IsWindows())
@@ -78,6 +92,17 @@ public sealed class GrpcServer(IVpnConnection connection, IMapper<VpnState, VpnS
     {
         if (_app is { } app)
             await app.DisposeAsync();
+    }
+
+    /// <summary>Signed-in users may read and write the pipe; the service's account owns it.</summary>
+    [SupportedOSPlatform("windows")]
+    private static PipeSecurity PipeAccess()
+    {
+        PipeSecurity security = new();
+        security.AddAccessRule(new PipeAccessRule(new SecurityIdentifier(WellKnownSidType.AuthenticatedUserSid, null),
+            PipeAccessRights.ReadWrite, AccessControlType.Allow));
+        security.AddAccessRule(new PipeAccessRule(WindowsIdentity.GetCurrent().User!, PipeAccessRights.FullControl, AccessControlType.Allow));
+        return security;
     }
 
     [SupportedOSPlatform("windows")]
@@ -151,12 +176,6 @@ internal sealed class VpnServiceEndpoint : VpnService.VpnServiceBase
             lock (_watchers)
                 _watchers.Remove(watcher);
         }
-    }
-
-    public override Task<NetworkTrafficMessage> GetTraffic(Empty request, ServerCallContext context)
-    {
-        NetworkTraffic traffic = _connection.NetworkTraffic;
-        return Task.FromResult(new NetworkTrafficMessage { BytesReceived = traffic.BytesReceived, BytesSent = traffic.BytesSent });
     }
 
     /// <summary>Until the server stops: the connection outlives it and would keep this endpoint as an observer.</summary>

@@ -1,8 +1,6 @@
 using System.IO.Pipes;
 using System.Net.Sockets;
 using System.Runtime.Versioning;
-using System.Text.Json;
-using System.Text.Json.Nodes;
 using Microsoft.Win32;
 using MivoRa.Configurations.Defaults;
 
@@ -15,21 +13,11 @@ namespace MivoRa.ProcessCommunication.Common;
 /// </summary>
 public static class ServiceEndpoint
 {
-    public const string SOCKET_SETTING = "service_socket";
+    private const string SOCKET_SETTING = "service_socket";
+    private const int PIPE_WAIT_MS = 2000;
 
-    public static string SocketPath(string settingsFile)
-    {
-        try
-        {
-            if (File.Exists(settingsFile) && JsonNode.Parse(File.ReadAllText(settingsFile))?[SOCKET_SETTING]?.GetValue<string>() is { } path)
-                return path;
-        }
-        catch (Exception e) when (e is JsonException or InvalidOperationException)
-        {
-            throw new InvalidDataException($"{settingsFile} is not a valid environment file: {e.Message}", e);
-        }
-        return Path.Combine(Path.GetDirectoryName(DefaultConfiguration.ServiceSettingsFilePath)!, "MivoRaService.sock");
-    }
+    public static string SocketPath(string settingsFile) => ApiEnvironments.Setting(settingsFile, SOCKET_SETTING)
+        ?? Path.Combine(Path.GetDirectoryName(DefaultConfiguration.ServiceSettingsFilePath)!, "MivoRaService.sock");
 
     [SupportedOSPlatform("windows")]
     public static string? PipeName()
@@ -49,7 +37,9 @@ public static class ServiceEndpoint
                     PipeDirection.InOut, PipeOptions.Asynchronous);
                 try
                 {
-                    await pipe.ConnectAsync(ct);
+                    // The name stays registered while the service is stopped: waiting is bounded, so
+                    // a stopped service reads as unavailable instead of holding the call.
+                    await pipe.ConnectAsync(PIPE_WAIT_MS, ct);
                     return pipe;
                 }
                 catch

@@ -14,13 +14,13 @@ public static class Program
 {
     public static async Task<int> Main()
     {
-        IssueReportingInitializer.Run(ProcessKind.Service);
         if (!OperatingSystem.IsWindows())
         {
             // The tunnel needs Windows (Wintun, WFP); here the stand-in tunnel example hosts the service (README).
             Console.Error.WriteLine("MivoRaService runs the tunnel on Windows only.");
             return 1;
         }
+        IssueReportingInitializer.Run(ProcessKind.Service);
 
         string release = AppContext.BaseDirectory;
         string state = Path.GetDirectoryName(DefaultConfiguration.ServiceSettingsFilePath)!;

@@ -30,7 +30,7 @@ public sealed class ServiceHost : IAsyncDisposable
 
     private ServiceHost(IContainer container) => _container = container;
 
-    public static async Task<ServiceHost> StartAsync(IVpnConnection connection, string endpoint, string logFile, CancellationToken cancellationToken = default)
+    public static async Task<ServiceHost> StartAsync(IVpnConnection connection, string endpoint, string logFile)
     {
         ContainerBuilder builder = new();
         builder.RegisterModule<LoggingModule>();
@@ -40,7 +40,7 @@ public sealed class ServiceHost : IAsyncDisposable
         ServiceHost host = new(builder.Build());
         try
         {
-            await host._container.Resolve<IGrpcServer>().StartAsync(endpoint, cancellationToken);
+            await host._container.Resolve<IGrpcServer>().StartAsync(endpoint, CancellationToken.None);
         }
         catch
         {

@@ -1,5 +1,6 @@
 using System.Security.Cryptography.X509Certificates;
 using System.Text.Json;
+using System.Text.Json.Nodes;
 using System.Text.Json.Serialization;
 using MivoRa.Configurations.Contracts.Entities;
 
@@ -46,6 +47,19 @@ public static class ApiEnvironments
             : X509CertificateLoader.LoadCertificateFromFile(Path.Combine(Path.GetDirectoryName(Path.GetFullPath(path))!, settings.TrustRoot));
         return new ApiEnvironment(settings.SeedManifest, settings.ManifestPublicKeys ?? new Dictionary<string, byte[]>(),
             settings.ManifestEnvironment ?? "", settings.BootstrapUrls ?? [], root);
+    }
+
+    /// <summary>One text setting of the file (another program's, beside the API's); null without the file or the key.</summary>
+    public static string? Setting(string path, string key)
+    {
+        try
+        {
+            return File.Exists(path) ? JsonNode.Parse(File.ReadAllText(path))?[key]?.GetValue<string>() : null;
+        }
+        catch (Exception e) when (e is JsonException or InvalidOperationException)
+        {
+            throw new InvalidDataException($"{path} is not a valid environment file: {e.Message}", e);
+        }
     }
 
     /// <param name="ManifestPublicKeys">Key id to the raw Ed25519 public key, in base64.</param>

@@ -1,8 +1,6 @@
 using System.Runtime.Versioning;
 using System.Security.AccessControl;
 using System.Security.Principal;
-using System.Text.Json;
-using System.Text.Json.Nodes;
 using MivoRa.Configurations.Defaults;
 
 namespace MivoRa.Observability;
@@ -22,17 +20,7 @@ public sealed record ObservabilityConfig(string? Dsn)
     /// </summary>
     public static string Environment => ApiEnvironments.Current.ManifestEnvironment;
 
-    public static ObservabilityConfig Read(string path)
-    {
-        try
-        {
-            return new(File.Exists(path) ? JsonNode.Parse(File.ReadAllText(path))?["sentry_dsn"]?.GetValue<string>() : null);
-        }
-        catch (Exception e) when (e is JsonException or InvalidOperationException)
-        {
-            throw new InvalidDataException($"{path} is not a valid environment file: {e.Message}", e);
-        }
-    }
+    public static ObservabilityConfig Read(string path) => new(ApiEnvironments.Setting(path, "sentry_dsn"));
 }
 
 public static class LocalLog
