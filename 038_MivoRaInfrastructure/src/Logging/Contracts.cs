@@ -20,13 +20,7 @@ namespace MivoRa.Logging.Contracts
         string FilePath { get; }
     }
 
-    public interface ILogCleaner
-    {
-        /// <summary>
-        /// Removes the log files beside the configured one that are older than the kept age.
-        /// </summary>
-        void Clean();
-    }
+    public interface ILogCleaner;
 }
 
 namespace MivoRa.Logging.Contracts.Events.AppLogs

@@ -71,45 +71,5 @@ namespace MivoRa.Logging
         public string FilePath { get; }
     }
 
-    /// <summary>
-    /// Only files with the configured file's extension, in its folder, are candidates; the file in
-    /// use is never removed.
-    /// </summary>
-    public class LogCleaner : ILogCleaner
-    {
-        public static readonly TimeSpan MaxAge = TimeSpan.FromDays(14);
-
-        private readonly ILoggerConfiguration _configuration;
-
-        public LogCleaner(ILoggerConfiguration configuration)
-        {
-            _configuration = configuration;
-        }
-
-        public void Clean()
-        {
-            string current = Path.GetFullPath(_configuration.FilePath);
-            var folder = new DirectoryInfo(Path.GetDirectoryName(current)!);
-            if (!folder.Exists)
-            {
-                return;
-            }
-
-            DateTime oldest = DateTime.UtcNow - MaxAge;
-            foreach (FileInfo file in folder.EnumerateFiles("*" + Path.GetExtension(current)))
-            {
-                if (file.FullName != current && file.LastWriteTimeUtc < oldest)
-                {
-                    try
-                    {
-                        file.Delete();
-                    }
-                    catch (Exception e) when (e is IOException or UnauthorizedAccessException)
-                    {
-                        // A file still held open elsewhere is left for the next clean.
-                    }
-                }
-            }
-        }
-    }
+    public class LogCleaner : ILogCleaner;
 }

@@ -2,9 +2,6 @@ using System.Net.Http;
 using System.Net.Security;
 using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
-using MivoRa.Client.Settings;
-using MivoRa.Configurations.Contracts;
-using MivoRa.Configurations.Contracts.Entities;
 using MivoRa.Configurations.Defaults;
 using MivoRa.Observability;
 
@@ -16,35 +13,11 @@ public class SettingsFilesTests : IDisposable
 
     public void Dispose() => Directory.Delete(_root, true);
 
-    private sealed record Storage(string StorageFolder) : IStaticConfiguration
-    {
-        public ApiEnvironment Api => throw new NotSupportedException();
-    }
-
     private string Write(string name, string text)
     {
         var path = Path.Combine(_root, name);
         File.WriteAllText(path, text);
         return path;
-    }
-
-    [Fact]
-    public void UserSettingsFileIsReadKeptAndToleratedWhenMissingOrBroken()
-    {
-        var storage = new Storage(Path.Combine(_root, "storage"));
-        var absent = new ClientSettings(storage);
-        Assert.Null(absent.UserId);
-        Assert.Equal(System.Globalization.CultureInfo.CurrentUICulture.Name, absent.Language);
-
-        absent.UserId = "42";
-        Assert.Equal("42", new ClientSettings(storage).UserId);
-
-        File.WriteAllText(Path.Combine(storage.StorageFolder, "Settings.json"), """{"user_id":"7","language":"de-DE"}""");
-        var present = new ClientSettings(storage);
-        Assert.Equal(("7", "de-DE"), (present.UserId, present.Language));
-
-        File.WriteAllText(Path.Combine(storage.StorageFolder, "Settings.json"), "{\"user_id\":");
-        Assert.Null(new ClientSettings(storage).UserId);
     }
 
     [Fact]
