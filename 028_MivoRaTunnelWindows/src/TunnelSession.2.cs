@@ -32,10 +32,10 @@ namespace MivoRa.Tunnel.Windows
                     // A reconnect restarts xray on the candidate it runs and proves that path again.
                     async ct => p.Active is int active && await Route(active) ? await l.Prove(active, ct) : Proof.Fail,
                     () => Route(null),
-                    (phase, exitIp, expiresAt, _) =>
+                    (phase, _, expiresAt, _) =>
                     {
                         leaseEnd = expiresAt;
-                        publish(phase, null, exitIp!);
+                        publish(phase, null, null);
                     },
                     _ => { }, AwaitWake, () => { }, Fail, settings, selection.DirectRetryWaitsMs,
                     // The tun layer is down when hev no longer holds the adapter's link up.

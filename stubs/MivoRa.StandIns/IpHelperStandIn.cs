@@ -1,5 +1,5 @@
 // Stands in for the IP Helper API (iphlpapi.dll) under Routes and the adapter: it keeps the
-// routes, addresses and resolvers it is told. The physical default is the first default route (/0)
+// routes it is told. The physical default is the first default route (/0)
 // of the family that is not on the tunnel. An adapter is listed from its creation, its link is up while
 // hev holds it.
 using System.Net;
@@ -12,8 +12,6 @@ public sealed class IpHelperStandIn : IIpHelper
 {
     private readonly object gate = new();
     private readonly List<Route> routes = [];
-    private readonly HashSet<(ulong, IPAddress)> addresses = [];
-    private readonly Dictionary<Guid, IReadOnlyList<IPAddress>> dns = [];
 
     public IReadOnlyList<Route> Routes { get { lock (gate) return [.. routes]; } }
     /// <summary>Adapters whose link is up, with their counters (received bytes, packets, sent bytes).</summary>
@@ -21,10 +19,10 @@ public sealed class IpHelperStandIn : IIpHelper
     /// <summary>Adapters Windows lists (the Wintun stand-in adds the one it creates).</summary>
     public HashSet<Guid> Adapters { get; } = [];
 
-    public void AddAddress(ulong luid, IPAddress address, int prefixLength) { lock (gate) addresses.Add((luid, address)); }
-    public void DeleteAddress(ulong luid, IPAddress address) { lock (gate) addresses.Remove((luid, address)); }
+    public void AddAddress(ulong luid, IPAddress address, int prefixLength) { }
+    public void DeleteAddress(ulong luid, IPAddress address) { }
     public void SetInterface(ulong luid, AddressFamily family, int mtu, int metric) { }
-    public void SetDns(Guid interfaceId, IReadOnlyList<IPAddress> servers) { lock (gate) dns[interfaceId] = servers; }
+    public void SetDns(Guid interfaceId, IReadOnlyList<IPAddress> servers) { }
 
     public PhysicalRoute PhysicalDefault(AddressFamily family, ulong tunnel)
     {

@@ -44,9 +44,6 @@ public sealed class ApiServer(ApiState state, Action<string> log) : IAsyncDispos
 
     public string Url => $"https://127.0.0.1:{Port}/";
 
-    /// <summary>The manifest's generation; raise it when what the manifest lists changes.</summary>
-    public long Generation { get; set; } = 1;
-
     /// <summary>Starts listening: on <paramref name="port"/> the first time (0 picks one), on the same port after a stop.</summary>
     public async Task StartAsync(int port = 0)
     {
@@ -99,7 +96,7 @@ public sealed class ApiServer(ApiState state, Action<string> log) : IAsyncDispos
         DateTimeOffset now = DateTimeOffset.UtcNow;
         BootstrapManifest manifest;
         lock (state.Gate)
-            manifest = new(1, Generation, now.AddMinutes(-1), now.AddDays(30), [Url],
+            manifest = new(1, 1, now.AddMinutes(-1), now.AddDays(30), [Url],
                 state.Endpoints.Values.SelectMany(e => e).ToValueList(), dnsServers: state.DnsServers, environment: Environment);
         byte[] payload = Encoding.UTF8.GetBytes(ApiJson.Encode(manifest));
         Ed25519Signer signer = new();
