@@ -1,6 +1,7 @@
 using Autofac;
 using CommunityToolkit.Mvvm.Messaging;
 using MivoRa.Client;
+using MivoRa.Client.Localization;
 using MivoRa.Client.Localization.Contracts;
 using MivoRa.Client.Logic.Auth.Contracts;
 using MivoRa.Client.Logic.Auth.Sessions;
@@ -44,7 +45,7 @@ sealed class StandInWorld : IAsyncDisposable
         {
             b.RegisterInstance(new Configuration(Path.Combine(Root, storage), ApiEnvironments.Read(Environment))).As<IStaticConfiguration>();
             b.RegisterType<StandInSessionStore>().As<ISessionStore>().SingleInstance();
-            b.RegisterType<Localization>().As<ILocalizationProvider>().SingleInstance();
+            b.RegisterType<LocalizationProvider>().As<ILocalizationProvider>().SingleInstance();
             register?.Invoke(b);
         });
         _containers.Add(container);
@@ -96,13 +97,4 @@ sealed class StandInWorld : IAsyncDisposable
     }
 
     private sealed record Configuration(string StorageFolder, ApiEnvironment Api) : IStaticConfiguration;
-
-    /// A plain provider: country names for the search, keys for everything else.
-    private sealed class Localization : ILocalizationProvider
-    {
-        private static readonly Dictionary<string, string> Names = new() { ["Country_DE"] = "Germany", ["Country_NL"] = "Netherlands", ["Country_FR"] = "France" };
-        public string Get(string key) => Names.GetValueOrDefault(key, key);
-        public string GetFormat(string key, params object[] args) => string.Format(Get(key), args);
-        public string GetPluralFormat(string key, long number) => $"{Get(key)} {number}";
-    }
 }

@@ -52,7 +52,9 @@ public class ServiceLinkTests(ITestOutputHelper output)
         Assert.True(manager.IsDisconnected);
         Assert.Equal(ConnectionStatus.Disconnected, Assert.Single(changes).ConnectionStatus);
         Assert.False(rig.Tunnel.Ip.LinkUp(WintunAdapter.Id));
+        // The client releases the lease with the end the service's state carries.
         await Until(() => rig.World.State.Connections.Values.Single().State == "deleted");
+        Assert.Equal("connected/tunnel/ok", rig.World.State.Connections.Values.Single().End);
     }
 
     [Fact]

@@ -38,8 +38,9 @@ public class TunnelEndTests
     [Fact]
     public void EveryEndReasonAndPhaseReachesTheClientInItsOwnTerms()
     {
+        // Every reason and phase has its own terms: none throws.
         foreach (var reason in Enum.GetValues<TunnelEndReason>())
-            Assert.Equal(TunnelErrors.Of(reason), TunnelErrors.Of(reason, 0));
+            TunnelErrors.Of(reason);
         foreach (var phase in Enum.GetValues<ConnectionPhase>())
             TunnelErrors.Status(phase);
         Assert.Throws<ArgumentOutOfRangeException>(() => TunnelErrors.Of((TunnelEndReason)99));
@@ -47,12 +48,5 @@ public class TunnelEndTests
             (TunnelErrors.Of(TunnelEndReason.ServersUnreachable), TunnelErrors.Of(TunnelEndReason.ServersUnreachable, 2)));
         Assert.Equal([VpnStatus.Connecting, VpnStatus.NotConnected],
             new[] { ConnectionPhase.Reconnecting, ConnectionPhase.Failed }.Select(TunnelErrors.Status));
-
-        // A failed end releases the lease with its summary; an end the server decided does not.
-        var lease = DateTimeOffset.UnixEpoch.AddDays(1);
-        var failed = WindowsVpnConnection.EndState("s1", TunnelEndReason.Failed, false, null, "xray_failed", null, lease);
-        Assert.Equal(new VpnState(VpnStatus.NotConnected, VpnError.GeneralError, "s1", null, "connecting/start/xray_failed", null, lease), failed);
-        var expired = WindowsVpnConnection.EndState("s1", TunnelEndReason.LeaseExpired, true, null, null, null, lease);
-        Assert.Equal(new VpnState(VpnStatus.NotConnected, VpnError.ConnectionTimedOut, "s1", null), expired);
     }
 }

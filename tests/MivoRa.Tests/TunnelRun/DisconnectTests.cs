@@ -1,7 +1,4 @@
-using Autofac;
-using MivoRa.Client.Logic.Auth.Connections;
 using MivoRa.Common.Core.Networking;
-using MivoRa.Session.Vpn;
 using MivoRa.Tunnel.Windows;
 using Xunit.Abstractions;
 
@@ -10,7 +7,7 @@ namespace MivoRa.Tests.TunnelRun;
 public class DisconnectTests(ITestOutputHelper output)
 {
     [Fact]
-    public async Task Disconnect_ends_the_session_and_its_state_carries_the_end_to_release()
+    public async Task Disconnect_ends_the_session_and_its_state_carries_the_end()
     {
         await using var rig = await TunnelRig.StartAsync(output, TimeSpan.FromMinutes(5));
         var request = await rig.Request();
@@ -22,9 +19,5 @@ public class DisconnectTests(ITestOutputHelper output)
         Assert.Equal(new VpnState(VpnStatus.NotConnected, VpnError.None, id, null, "connected/tunnel/ok", null, request.Configuration.ExpiresAt), ended);
         Assert.Null(rig.Tunnel.Listeners.OwnerOf(xray));
         Assert.False(rig.Tunnel.Ip.LinkUp(WintunAdapter.Id));
-
-        // The client releases the lease with what the state carries, as VpnServiceCaller does.
-        await rig.Client.Resolve<LeaseReleases>().ReleaseAsync(id, ended!.LeaseEnd, ClientEnd.Of(ended.End, ended.Failure)!);
-        Assert.Equal(("deleted", "connected/tunnel/ok"), (rig.World.State.Connections[id].State, rig.World.State.Connections[id].End));
     }
 }
