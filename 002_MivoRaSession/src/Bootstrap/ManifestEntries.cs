@@ -134,9 +134,9 @@ public static class ManifestEntries
         if (local is not null && settles(local))
             return local;
         // A refresh that returns null yields null. The local manifest comes back only when the
-        // fetch throws.
+        // fetch throws, a timed-out fetch included.
         try { return await source.Refresh(ct); }
-        catch (Exception ex) when (ex is not OperationCanceledException)
+        catch (Exception ex) when (ex is not OperationCanceledException || !ct.IsCancellationRequested)
         { // An unreachable bundle is expected; the held manifest stands.
             return local;
         }

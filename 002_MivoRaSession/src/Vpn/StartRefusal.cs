@@ -43,7 +43,7 @@ public sealed record ClientEnd
     }
 
     private static readonly Regex EndShape =
-        new(@"^[\x20-\x2e\x30-\x7e]+/[\x20-\x2e\x30-\x7e]+/[\x20-\x2e\x30-\x7e]+$");
+        new(@"^[\x20-\x2e\x30-\x7e]+/[\x20-\x2e\x30-\x7e]+/[\x20-\x2e\x30-\x7e]+\z");
 
-    private static readonly Regex FailureShape = new("^[0-9a-f]{32}$");
+    private static readonly Regex FailureShape = new(@"^[0-9a-f]{32}\z");
 }

@@ -416,8 +416,8 @@ public sealed class TransportMemory
 		if (!ApiResults.Contains(result) || !diagnostics()) return;
 		Locked(m =>
 		{
-			// A null visit here is used as given, unlike Attempt, which falls back to the key.
-			Counted(m, key, visit, [Observations.Wire(Phase.Final), None, None, "api", result],
+			// Null visit = the key is the visit, as in Attempt.
+			Counted(m, key, visit ?? key, [Observations.Wire(Phase.Final), None, None, "api", result],
 				durationMs, p, wallNow());
 			return 0;
 		});

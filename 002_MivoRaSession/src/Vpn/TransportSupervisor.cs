@@ -633,7 +633,8 @@ public sealed class TransportSupervisor : ITransportWatch
     LivenessRecheckMs = null; // restarted at the timer below; the recovery path sets it
     // Proven traffic skips the challenge only when the current answer announced no exit epoch; a
     // forced check always challenges.
-    if (!force && Traffic.Proved() && ExitEpoch is null) return true;
+    lock (trafficGate)
+      if (!force && Traffic.Proved() && ExitEpoch is null) return true;
     if (Current is not { } current) return false;
     bool stall, silence;
     lock (trafficGate)

@@ -397,6 +397,7 @@ public sealed class TunnelApi(
         }
         var s = settings();
         var last = new Renewal.Transient($"renew: no API answer within {s.RenewTimeoutMs}ms", false);
+        var lastGate = new Lock();
         // Networks are tried in order, and each gets a full staggered race over every HTTPS API
         // URL before the next network is tried.
         foreach (var network in networks)
@@ -426,11 +427,13 @@ public sealed class TunnelApi(
                 {
                     // Keeps the most informative failure. A transient that the server actually
                     // answered replaces any earlier one, but a failure with no answer never
-                    // replaces one that was answered.
-                    if (transient.Answered || !last.Answered)
-                    {
-                        last = transient;
-                    }
+                    // replaces one that was answered. Attempts race, so the check and the write
+                    // go together.
+                    lock (lastGate)
+                        if (transient.Answered || !last.Answered)
+                        {
+                            last = transient;
+                        }
                     // Transient outcomes return null so that ApiRace keeps trying other URLs and
                     // networks. Only a definite outcome ends the renewal.
                     return null;

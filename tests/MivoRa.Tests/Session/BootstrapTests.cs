@@ -104,6 +104,9 @@ public class BootstrapTests : IDisposable
         Assert.Equal([Reality("a")], vouched!.Endpoints);
         Assert.Equal(["10.0.0.53"], vouched.DnsServers);
         Assert.Null(await Repository(Json(1), Offline).Vouched(answer, default)); // names no resolvers
+        // A fetch that times out is a failed fetch, not the caller's cancel: nothing held vouches.
+        BootstrapFetch timedOut = (_, _, _) => throw new TaskCanceledException("timed out", new TimeoutException());
+        Assert.Null(await Repository(null, timedOut, "https://mirror.test/").Vouched(answer, default));
     }
 
     [Fact]
