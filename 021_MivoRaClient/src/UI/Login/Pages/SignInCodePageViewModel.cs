@@ -78,7 +78,7 @@ public partial class SignInCodePageViewModel : LoginPageViewModelBase
 
     private bool CanResend()
     {
-        return !State.IsBusy && EmailSignInFlow.SecondsUntilResend() == 0;
+        return !State.IsBusy && EmailSignInFlow.SecondsUntilResend() <= 0;
     }
 
     [RelayCommand(CanExecute = nameof(IsFormEnabled))]
