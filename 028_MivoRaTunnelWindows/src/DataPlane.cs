@@ -94,14 +94,20 @@ public sealed class DataPlane
         var stages = new List<string>();
         void Stage(string stage)
         {
-            lock (stages) stages.Add($"{stage} +{Async.NowMs(time) - began} ms");
-            StartStages = string.Join(", ", stages);
+            lock (stages)
+            {
+                stages.Add($"{stage} +{Async.NowMs(time) - began} ms");
+                StartStages = string.Join(", ", stages);
+            }
         }
         StartStages = "";
 
         // Hosts resolve before the adapter exists: afterwards a "physical" lookup would see
         // the adapter.
-        var usable = await Usable(endpoints, 0, failures, ct);
+        List<Resolved> usable;
+        // A cancelled or failed check has started nothing either, so config is cleared as below.
+        try { usable = await Usable(endpoints, 0, failures, ct); }
+        catch { config = null; throw; }
         Stage("endpoints checked");
         if (usable.Count == 0)
         {

@@ -119,7 +119,9 @@ public sealed class XrayProcess(IProcessLauncher launcher, ITcpListeners listene
                 return false;
             }
 
-            await Async.Delay(time, ReadyPollMs, ct);
+            // A cancelled wait stops the process it started, as a failure does.
+            try { await Async.Delay(time, ReadyPollMs, ct); }
+            catch (OperationCanceledException) { await Stop(); throw; }
         }
     }
 
