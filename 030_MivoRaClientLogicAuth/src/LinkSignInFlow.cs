@@ -61,8 +61,9 @@ public partial class LinkSignInFlow : ILinkSignInFlow {
 			// caused by another source is not caught here.
 			await RunAsync(running.Token);
 		} catch (OperationCanceledException) when (running.IsCancellationRequested) {
-			// The attempt was stopped, so the page goes back to its start; the server lets a code that was never approved expire on its own.
-			Update(new(LinkSignInStep.Idle));
+			// The attempt was stopped, so the page goes back to its start, unless a newer attempt already holds it; the server lets a code that was never approved expire on its own.
+			if (Volatile.Read(ref _running) is null)
+				Update(new(LinkSignInStep.Idle));
 		} finally { Interlocked.CompareExchange(ref _running, null, running); }
 	}
 
