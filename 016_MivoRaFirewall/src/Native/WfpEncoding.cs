@@ -79,7 +79,8 @@ internal static class WfpEncoding
     {
         // WFP compares using the layer's native representation; an IPv4 literal on
         // the V6 layer matches nothing and blocks the traffic it was meant to allow.
-        var wanted = layer == FilterLayer.ConnectV4 ? AddressFamily.InterNetwork : AddressFamily.InterNetworkV6;
+        var wanted = layer is FilterLayer.ConnectV4 or FilterLayer.BindV4 or FilterLayer.ListenV4
+            ? AddressFamily.InterNetwork : AddressFamily.InterNetworkV6;
         // A mismatch throws before any native call is made.
         if (address.AddressFamily != wanted)
             throw new ArgumentException($"{address} does not belong to {layer}", nameof(address));
