@@ -26,7 +26,7 @@ namespace MivoRa.Serialization.Contracts.Json {
     /// Adds string-based operations on top of the MemoryStream-based ISerializer members.
     /// </summary>
     public interface IJsonSerializer : ISerializer {
-        string SerializeToString<T>(T json);
+        string SerializeToString<T>(T instance);
 
         T DeserializeFromString<T>(string json);
 
