@@ -346,20 +346,20 @@ public class DownloadableFile : IDownloadableFile
                 byte[] buffer = new byte[131072];
                 while (true)
                 {
-                    int read2 = await read.ReadAsync(buffer, cut.Token);
-                    if (read2 == 0)
+                    int count = await read.ReadAsync(buffer, cut.Token);
+                    if (count == 0)
                     {
                         break;
                     }
 
                     /* A server that sends more than the manifest's size is not retried. */
-                    if (have + received + read2 > size)
+                    if (have + received + count > size)
                     {
                         throw Break("size", "the server sent more than the manifest's size", retryable: false);
                     }
 
-                    await write.WriteAsync(buffer.AsMemory(0, read2), cut.Token);
-                    received += read2;
+                    await write.WriteAsync(buffer.AsMemory(0, count), cut.Token);
+                    received += count;
                     KeepAlive();
                 }
 
