@@ -202,14 +202,14 @@ public class DownloadableFile : IDownloadableFile
             UpdateNetworkFailure Break(string result, string message, bool retryable, Exception? cause = null)
             {
                 TimeSpan took = _time.GetElapsedTime(started);
-                long starting = have + received;
+                long reached = have + received;
                 return new UpdateNetworkFailure(
-                    $"The installer {Path.GetFileName(url)}: {message} after {starting} of {size} bytes "
+                    $"The installer {Path.GetFileName(url)}: {message} after {reached} of {size} bytes "
                         + $"(attempt {attempt}{(resumed ? $", resumed at {have}" : "")}, {received} bytes this attempt, "
                         + $"HTTP {status?.ToString() ?? "none"}, {took.TotalSeconds:0} s).",
                     "installer",
                     result,
-                    UpdateHttp.Details(attempt, starting, size, resumed, status, took),
+                    UpdateHttp.Details(attempt, reached, size, resumed, status, took),
                     cause
                 )
                 {
