@@ -293,11 +293,11 @@ public class DownloadableFile : IDownloadableFile
                     have = 0;
                     // A response without a Content-Length passes here; the byte count in the read
                     // loop still bounds it.
-                    if (response.Content.Headers.ContentLength is { } across && across != size)
+                    if (response.Content.Headers.ContentLength is { } length && length != size)
                     {
                         throw Break(
                             "size",
-                            $"the server's file is {across} bytes, the manifest's {size}",
+                            $"the server's file is {length} bytes, the manifest's {size}",
                             retryable: false
                         );
                     }
