@@ -256,7 +256,7 @@ public class DownloadableFile : IDownloadableFile
                 {
                     ContentRangeHeaderValue? range = response.Content.Headers.ContentRange;
                     bool? same =
-                        validator is not null && answered is not null ? answered.SameAs(validator) : (bool?)null;
+                        validator is not null && answered is not null ? answered.SameAs(validator) : null;
                     if (
                         range is null
                         || range.From != have
