@@ -2,7 +2,7 @@ namespace MivoRa.Common.Core.Networking;
 
 /// <summary>
 /// Why a connection failed, in the client's terms: one vocabulary for the service's end reasons
-/// (027 TunnelErrors.Of) and the client's own connect failures (030 TunnelRequestSource).
+/// (TunnelErrors.Of) and the client's own connect failures (TunnelRequestSource).
 /// </summary>
 public enum VpnError
 {

@@ -1,6 +1,6 @@
 namespace MivoRa.Common.Core.Networking;
 
-/// <summary>The service's connection status as the client sees it (027 TunnelErrors.Status).</summary>
+/// <summary>The service's connection status as the client sees it (TunnelErrors.Status).</summary>
 public enum VpnStatus
 {
     NotConnected,
