@@ -3,7 +3,7 @@ namespace MivoRa.Client.Logic.Auth.Contracts;
 /// <summary>
 /// The link sign-in flow as a state machine with events. The page
 /// itself is a thin subscriber: it renders <see cref="State"/> and
-/// nothing else, so ILinkSignIn, the poll-secret and ILoginManager
+/// nothing else, so ILinkSignIn, the poll-secret and IUserAuthenticator
 /// never reach it.
 /// </summary>
 public interface ILinkSignInFlow

@@ -42,7 +42,7 @@ public enum LinkSignInStep
     Failed,
 
     /// <summary>
-    /// The link was answered and the session handed to ILoginManager.
+    /// The link was answered and the session handed to IUserAuthenticator.
     /// Terminal: the page never shows this step (it leaves as soon as
     /// the flow reports it), but the event still says why it went.
     /// </summary>
