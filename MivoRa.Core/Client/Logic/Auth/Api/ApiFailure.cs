@@ -42,11 +42,11 @@ public sealed record ApiUnreached(NetworkVerdict Verdict, string? Host, string? 
         get
         {
             // A new dictionary on every read, so callers may add to it freely.
-            Dictionary<string, string> t = new() { ["network.verdict"] = Name };
-            if (Host is not null) t["api.host"] = Host;
-            if (Issuer is not null) t["tls.issuer"] = Issuer;
-            if (Subject is not null) t["tls.subject"] = Subject;
-            return t;
+            Dictionary<string, string> tags = new() { ["network.verdict"] = Name };
+            if (Host is not null) tags["api.host"] = Host;
+            if (Issuer is not null) tags["tls.issuer"] = Issuer;
+            if (Subject is not null) tags["tls.subject"] = Subject;
+            return tags;
         }
     }
 }
