@@ -124,8 +124,8 @@ public sealed class ApiPaths : HttpMessageHandler
     {
         // A request carrying the connect option is sent on a new pool built for that path,
         // bypassing the shared pooled invokers.
-        if (_fresh is not null && request.Options.TryGetValue(ApiConnect.Key, out var pin))
-            return ApiConnections.SendFreshAsync(_fresh(path), pin, request, _time, cancellationToken);
+        if (_fresh is not null && request.Options.TryGetValue(ApiConnect.Key, out var connect))
+            return ApiConnections.SendFreshAsync(_fresh(path), connect, request, _time, cancellationToken);
 
         var invoker = path switch
         {
