@@ -61,7 +61,7 @@ public sealed record Catalog(
         {
             // Only a JSON object is decoded: a null, array or string in that slot reads as absent
             // rather than being coerced.
-            return value is { ValueKind: JsonValueKind.Object } object_ ? ApiJson.Decode<T>(object_) : null;
+            return value is { ValueKind: JsonValueKind.Object } section ? ApiJson.Decode<T>(section) : null;
         }
         catch (JsonException)
         {
