@@ -259,11 +259,11 @@ public partial class EmailSignInFlow : IEmailSignInFlow {
 			});
 
 			// The stored pending attempt keeps the count as well, so that a restart does not hand out fresh attempts.
-			var waitState = _sessionStore.Load()
-			                             .PendingEmailSignIn;
+			var pending = _sessionStore.Load()
+			                           .PendingEmailSignIn;
 
-			if (waitState != null)
-				Persist(waitState with {
+			if (pending != null)
+				Persist(pending with {
 						WrongCodes = wrongCodes
 				});
 
