@@ -109,7 +109,7 @@ public partial class EmailSignInFlow : IEmailSignInFlow {
 		if (!IsEmailAddress(address)) {
 			Update(State with {
 					Address = address,
-					ErrorKey = "SignIn_Email_Error_Invalid",
+					ErrorKey = EmailSignInErrors.INVALID,
 					ErrorText = null,
 			});
 			return;
@@ -174,7 +174,7 @@ public partial class EmailSignInFlow : IEmailSignInFlow {
 		// keeping the challenge then.
 		if (State.WrongCodes >= MAX_CODE_ATTEMPTS) {
 			Update(State with {
-					ErrorKey = "SignIn_Email_Error_CodeExhausted",
+					ErrorKey = EmailSignInErrors.CODE_EXHAUSTED,
 					ErrorText = null,
 			});
 
@@ -270,8 +270,8 @@ public partial class EmailSignInFlow : IEmailSignInFlow {
 			// Expiry is checked first, so a code refused after its time is reported as expired
 			// even if attempts remain.
 			errorKey = _timeProvider.GetTimestamp() >= State.ExpiresAt ?
-				"SignIn_Email_Error_CodeExpired" :
-				wrongCodes >= MAX_CODE_ATTEMPTS ? "SignIn_Email_Error_CodeExhausted" : "SignIn_Email_Error_CodeWrong";
+				EmailSignInErrors.CODE_EXPIRED :
+				wrongCodes >= MAX_CODE_ATTEMPTS ? EmailSignInErrors.CODE_EXHAUSTED : EmailSignInErrors.CODE_WRONG;
 		} catch (ApiException e) {
 			Tracing.Mark(action, "error", e.Code.Length > 0 ? e.Code : "api_error");
 
@@ -291,7 +291,7 @@ public partial class EmailSignInFlow : IEmailSignInFlow {
 
 			// Cancellations and timeouts are treated as network trouble here; nothing in this flow
 			// cancels its own requests, since they all run with CancellationToken.None.
-			errorKey = ApiReach.MessageKey(e) ?? "SignIn_Email_Error_Network";
+			errorKey = ApiReach.MessageKey(e) ?? EmailSignInErrors.NETWORK;
 		}
 
 		// A new attempt clears them at its start, so whatever is here now describes it and nothing older.
@@ -308,12 +308,12 @@ public partial class EmailSignInFlow : IEmailSignInFlow {
 	/// </remarks>
 	/// <param name="e">What the service refused.</param>
 	static string? Refusal(ApiException e) => e.Code switch {
-			"validation_failed" => "SignIn_Email_Error_Invalid",
-			"rate_limited" => "SignIn_Email_Error_RateLimited",
-			"email_disabled" => "SignIn_Email_Error_Unavailable",
+			"validation_failed" => EmailSignInErrors.INVALID,
+			"rate_limited" => EmailSignInErrors.RATE_LIMITED,
+			"email_disabled" => EmailSignInErrors.UNAVAILABLE,
 			// Said the same way discovery and registration say that the server could not be reached, since that is what is wrong whatever answer that
 			// server happened to give.
-			ErrorCodes.BLOCKED => "SignIn_Email_Error_Network",
+			ErrorCodes.BLOCKED => EmailSignInErrors.NETWORK,
 			// Left to the service's own wording.
 			_ => null,
 	};
