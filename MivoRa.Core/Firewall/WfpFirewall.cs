@@ -37,15 +37,15 @@ public sealed class WfpFirewall : IFirewall
         if (session is not null && engaged.SequenceEqual(specs)) return;
         // True when this call opens the session; only then is the provider and sublayer added, and
         // only then may a failure dispose the session.
-        var worked = session is null;
+        var fresh = session is null;
         var holder = session ?? open();
         // A failed Begin on an existing session leaves it and the installed filters untouched.
         try { holder.Begin(); }
-        catch { if (worked) holder.Dispose(); throw; }
+        catch { if (fresh) holder.Dispose(); throw; }
         var installed = new List<ulong>(specs.Count);
         try
         {
-            if (worked)
+            if (fresh)
                 holder.AddProviderAndSublayer();
             // Old filters are deleted in the same transaction that adds the new ones, so a commit
             // swaps the set at once and an abort keeps the old one.
@@ -59,7 +59,7 @@ public sealed class WfpFirewall : IFirewall
         {
             // Abort failing must not hide the original exception.
             try { holder.Abort(); } catch { /* the session is going anyway */ }
-            if (worked) holder.Dispose();
+            if (fresh) holder.Dispose();
             throw;
         }
         // State is updated only after Commit, so a throw leaves session, ids and engaged
