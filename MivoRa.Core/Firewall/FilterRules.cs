@@ -166,7 +166,7 @@ public sealed record FilterSpec(
         if (App is not null) conditions.Add($"app={App}");
         if (Loopback) conditions.Add("loopback");
         // Sixteen hex digits so a LUID always prints at full width, e.g. 0x0000000000000001.
-        if (LocalInterface is { } index) conditions.Add($"interface=0x{index:X16}");
+        if (LocalInterface is { } luid) conditions.Add($"interface=0x{luid:X16}");
         if (RemoteAddress is { } remote) conditions.Add($"remote={remote}");
         if (Protocol is { } protocol) conditions.Add($"protocol={protocol}");
         if (LocalPort is { } local) conditions.Add($"local-port={local}");
