@@ -79,7 +79,7 @@ public sealed class WindowsVpnConnection : IVpnConnection, IDisposable
 
         // Remembered so the next connect can cancel its failure report.
         _failed = session;
-        return Ended(session, request.Configuration, why.Item1);
+        return Ended(session, request.Configuration, why.Reason);
     }
 
     public async Task<VpnState?> DisconnectAsync()
