@@ -209,8 +209,8 @@ namespace MivoRa.Tunnel.Windows
 
             var s = supervisor = new TransportSupervisor(usable,
                 p.Candidates.Select(c => c.Endpoint).ToList(), selection, time, WallMs,
-                (candidate, nonce, token) => l.Challenge(candidate, nonce, token),
-                (index, id, token) => l.Bulk(index, id, token),
+                (candidate, timeoutMs, token) => l.Challenge(candidate, timeoutMs, token),
+                (index, bytes, token) => l.Bulk(index, bytes, token),
                 candidate => Route(candidate),
                 (candidate, token) => l.Prove(candidate, token), memory,
                 p.NetworkKey(memory, selection), () => new Conditions(false, false, true),
