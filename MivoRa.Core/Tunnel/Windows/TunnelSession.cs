@@ -312,10 +312,10 @@ namespace MivoRa.Tunnel.Windows
             {
                 while (!ct.IsCancellationRequested)
                 {
-                    var (down, middle, up) = plane!.Counters();
+                    var (down, packets, up) = plane!.Counters();
                     // A stall signal is queued only when OnTraffic reports one. With capacity one,
                     // repeated stalls collapse into a single signal.
-                    if (s.OnTraffic(down, middle, up)) stalls.Writer.TryWrite(true);
+                    if (s.OnTraffic(down, packets, up)) stalls.Writer.TryWrite(true);
                     // The counters are sampled every TrafficSampleMs, which is 2,000 ms.
                     await Async.Delay(parts.Time, TrafficSampleMs, ct);
                 }
