@@ -377,7 +377,7 @@ namespace MivoRa.Tunnel.Windows
         async Task<bool> Route(int? candidate)
         {
             var p = plane;
-            var stages = await p.Activate(candidate);
+            var routed = await p.Activate(candidate);
             string which;
             // A null or out-of-range candidate means routing to the block target.
             if (candidate is int i && i < p.Candidates.Count)
@@ -386,10 +386,10 @@ namespace MivoRa.Tunnel.Windows
                 which = $"c{i} entry={e.Id} kind={e.Kind}";
             }
             else which = "block";
-            parts.Log(stages
+            parts.Log(routed
                 ? $"traffic routed to {which}"
                 : $"routing to {which} failed: {p.LastFailure}", false);
-            return stages;
+            return routed;
         }
 
         void Engage(ulong tunnelLuid)
