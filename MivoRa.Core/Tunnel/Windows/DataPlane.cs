@@ -307,7 +307,7 @@ public sealed class DataPlane
                 async (path, host, verify, t) =>
                 {
                     var address = await api.Lookup(
-                        (target, t2) => path.Connect(target, t2),
+                        (target, token) => path.Connect(target, token),
                         dns, host, t);
                     return address is null ? null
                         : path.Client(host, address, Timeout.InfiniteTimeSpan, verify);

@@ -42,7 +42,7 @@ public sealed class LiveLinks(SessionLinkContext c, TunnelApi api, Func<int, lon
     {
         var address = await api.Lookup(Plain, c.Request.Configuration.DnsServers, host, t);
         // An infinite client timeout leaves deadlines to the cancellation token passed in.
-        return address is null ? null : new HttpClient(Handler((port, t2) => Plain(new IPEndPoint(address, port), t2), verify)) { Timeout = System.Threading.Timeout.InfiniteTimeSpan };
+        return address is null ? null : new HttpClient(Handler((port, token) => Plain(new IPEndPoint(address, port), token), verify)) { Timeout = System.Threading.Timeout.InfiniteTimeSpan };
     }, c.Request.Configuration.CountryCode, c.TraceCountries.Of(entryId), ct);
     public Task<Renewal> Renew(bool throughTunnel, CancellationToken ct) => api.Renew([throughTunnel ? Tunnel : Physical], ClientFor, throughTunnel ? Tunnel : Physical, ct);
     public Task<bool> Report(TransportReport report, bool throughTunnel, CancellationToken ct) => api.ReportTransports([throughTunnel ? Tunnel : Physical], ClientFor, report, ct);
