@@ -107,8 +107,8 @@ public sealed class PhysicalNetwork(IIpHelper ip) : IPhysicalNetwork
             return null;
         }
 
-        var addresses = iface.Nic.GetIPProperties();
-        var gateways = addresses.GatewayAddresses
+        var properties = iface.Nic.GetIPProperties();
+        var gateways = properties.GatewayAddresses
             .Select(g => g.Address)
             .Where(a => !a.Equals(IPAddress.Any) && !a.Equals(IPAddress.IPv6Any))
             .ToList();
@@ -121,7 +121,7 @@ public sealed class PhysicalNetwork(IIpHelper ip) : IPhysicalNetwork
 
         return new Access<ulong>(iface.Luid, TransportMemory.Local(
             gateways.Select(g => g.ToString()),
-            addresses.DnsAddresses.Select(d => d.ToString())),
+            properties.DnsAddresses.Select(d => d.ToString())),
             transport,
             "",
             NetworkVisits<ulong>.Identity(
