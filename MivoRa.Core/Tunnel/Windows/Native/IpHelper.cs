@@ -147,13 +147,13 @@ public sealed partial class IpHelper : IIpHelper
 
         // The entry is read first so the Set writes back every other field unchanged, changing
         // only metric and MTU.
-        var get = GetIpInterfaceEntry(&row);
-        if (NoIpv6(family, get))
+        var error = GetIpInterfaceEntry(&row);
+        if (NoIpv6(family, error))
         {
             return;
         }
 
-        Check(get, $"GetIpInterfaceEntry {family}");
+        Check(error, $"GetIpInterfaceEntry {family}");
 
         // Without clearing automatic metric, Windows would ignore the Metric value that follows.
         row.UseAutomaticMetric = 0;
