@@ -89,7 +89,7 @@ public sealed class ChildProcesses : IProcessLauncher
         var limits = new JobExtendedLimitInformation
         {
             // JOB_OBJECT_LIMIT_KILL_ON_JOB_CLOSE.
-            LimitFlags = 0x2000,
+            LimitFlags = JobExtendedLimitInformation.KillOnJobClose,
         };
 
         unsafe

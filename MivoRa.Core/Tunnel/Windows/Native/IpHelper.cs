@@ -109,7 +109,7 @@ public sealed partial class IpHelper : IIpHelper
         // DAD is pointless on a negotiated, authenticated tunnel — and on the
         // wintun interface it completes asynchronously, which leaves the
         // address stuck in Tentative for a while.
-        row.DadState = 4; // DadStatePreferred
+        row.DadState = MibUnicastIpAddressRow.DadStatePreferred;
 
         var error = CreateUnicastIpAddressEntry(&row);
         // An address already present or IPv6 not being available counts as success, so repeated
@@ -326,7 +326,7 @@ public sealed partial class IpHelper : IIpHelper
         // Zero adds nothing to the interface metric, so the interface metric set by SetInterface
         // decides the route's cost.
         row.Metric = 0;
-        row.Protocol = 3; // MIB_IPPROTO_NETMGMT — it is management, not a routing protocol.
+        row.Protocol = MibIpForwardRow2.ProtocolNetmgmt; // MIB_IPPROTO_NETMGMT — it is management, not a routing protocol.
         return row;
     }
 
