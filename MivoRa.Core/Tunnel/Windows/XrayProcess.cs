@@ -106,10 +106,10 @@ public sealed class XrayProcess(IProcessLauncher launcher, ITcpListeners listene
             }
 
             // Another process on any port fails at once rather than at the deadline.
-            var owned = bound.FirstOrDefault(o => o.owner is not null && o.owner != process.Id);
-            if (owned.owner is { } pid)
+            var taken = bound.FirstOrDefault(o => o.owner is not null && o.owner != process.Id);
+            if (taken.owner is { } pid)
             {
-                await Fail($"port {owned.port} is held by process {pid}");
+                await Fail($"port {taken.port} is held by process {pid}");
                 return false;
             }
 
