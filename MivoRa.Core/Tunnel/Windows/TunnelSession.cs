@@ -209,8 +209,8 @@ namespace MivoRa.Tunnel.Windows
 
             var s = supervisor = new TransportSupervisor(usable,
                 p.Candidates.Select(c => c.Endpoint).ToList(), selection, time, WallMs,
-                (candidate, nonce, token) => l.Challenge(candidate, nonce, token),
-                (index, id, token) => l.Bulk(index, id, token),
+                (candidate, timeoutMs, token) => l.Challenge(candidate, timeoutMs, token),
+                (index, bytes, token) => l.Bulk(index, bytes, token),
                 candidate => Route(candidate),
                 (candidate, token) => l.Prove(candidate, token), memory,
                 p.NetworkKey(memory, selection), () => new Conditions(false, false, true),
@@ -312,10 +312,10 @@ namespace MivoRa.Tunnel.Windows
             {
                 while (!ct.IsCancellationRequested)
                 {
-                    var (down, middle, up) = plane!.Counters();
+                    var (down, packets, up) = plane!.Counters();
                     // A stall signal is queued only when OnTraffic reports one. With capacity one,
                     // repeated stalls collapse into a single signal.
-                    if (s.OnTraffic(down, middle, up)) stalls.Writer.TryWrite(true);
+                    if (s.OnTraffic(down, packets, up)) stalls.Writer.TryWrite(true);
                     // The counters are sampled every TrafficSampleMs, which is 2,000 ms.
                     await Async.Delay(parts.Time, TrafficSampleMs, ct);
                 }
@@ -377,7 +377,7 @@ namespace MivoRa.Tunnel.Windows
         async Task<bool> Route(int? candidate)
         {
             var p = plane;
-            var stages = await p.Activate(candidate);
+            var routed = await p.Activate(candidate);
             string which;
             // A null or out-of-range candidate means routing to the block target.
             if (candidate is int i && i < p.Candidates.Count)
@@ -386,10 +386,10 @@ namespace MivoRa.Tunnel.Windows
                 which = $"c{i} entry={e.Id} kind={e.Kind}";
             }
             else which = "block";
-            parts.Log(stages
+            parts.Log(routed
                 ? $"traffic routed to {which}"
                 : $"routing to {which} failed: {p.LastFailure}", false);
-            return stages;
+            return routed;
         }
 
         void Engage(ulong tunnelLuid)
