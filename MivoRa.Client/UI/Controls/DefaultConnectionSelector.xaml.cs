@@ -15,13 +15,13 @@ namespace MivoRa.Client.UI.Controls
 
         public object ItemsSource
         {
-            get => (object)this.GetValue(DefaultConnectionSelector.ItemsSourceProperty);
+            get => this.GetValue(DefaultConnectionSelector.ItemsSourceProperty);
             set => this.SetValue(DefaultConnectionSelector.ItemsSourceProperty, value);
         }
 
         public object SelectedItem
         {
-            get => (object) this.GetValue(DefaultConnectionSelector.SelectedItemProperty);
+            get => this.GetValue(DefaultConnectionSelector.SelectedItemProperty);
             set => this.SetValue(DefaultConnectionSelector.SelectedItemProperty, value);
         }
 
@@ -54,7 +54,7 @@ namespace MivoRa.Client.UI.Controls
             SelectionChangedEventHandler selectionChanged = this.SelectionChanged;
             if (selectionChanged == null)
                 return;
-            selectionChanged((object)this, e);
+            selectionChanged(this, e);
         }
 
         /// <summary>
@@ -62,7 +62,7 @@ namespace MivoRa.Client.UI.Controls
         /// </summary>
         public void Open() => this.InternalComboBox.IsDropDownOpen = true;
 
-        public static readonly DependencyProperty ItemsSourceProperty = DependencyProperty.Register(nameof (ItemsSource), typeof (object), typeof (DefaultConnectionSelector), new PropertyMetadata((object) null, new PropertyChangedCallback(DefaultConnectionSelector.OnItemsSourceChanged)));
-        public static readonly DependencyProperty SelectedItemProperty = DependencyProperty.Register(nameof (SelectedItem), typeof (object), typeof (DefaultConnectionSelector), new PropertyMetadata((object) null, new PropertyChangedCallback(DefaultConnectionSelector.OnSelectedItemChanged)));
+        public static readonly DependencyProperty ItemsSourceProperty = DependencyProperty.Register(nameof (ItemsSource), typeof (object), typeof (DefaultConnectionSelector), new PropertyMetadata(null, new PropertyChangedCallback(DefaultConnectionSelector.OnItemsSourceChanged)));
+        public static readonly DependencyProperty SelectedItemProperty = DependencyProperty.Register(nameof (SelectedItem), typeof (object), typeof (DefaultConnectionSelector), new PropertyMetadata(null, new PropertyChangedCallback(DefaultConnectionSelector.OnSelectedItemChanged)));
     }
 }

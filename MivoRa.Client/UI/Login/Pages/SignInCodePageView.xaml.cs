@@ -1,6 +1,5 @@
 using MivoRa.Client.Common.UI;
 using MivoRa.Client.Core.Bases;
-using MivoRa.Client.Core.Bases.ViewModels;
 
 using Microsoft.UI.Xaml;
 using Microsoft.UI.Xaml.Controls;
@@ -33,12 +32,12 @@ public sealed partial class SignInCodePageView : Page, IContextAware
 
     private void OnLoaded(object sender, RoutedEventArgs e)
     {
-        ((ActivatableViewModelBase)ViewModel).Activate();
+        ViewModel.Activate();
 
         CodeTextBox.Focus(FocusState.Programmatic);
     }
 
-    private void OnUnloaded(object sender, RoutedEventArgs e) => ((ActivatableViewModelBase)ViewModel).Deactivate();
+    private void OnUnloaded(object sender, RoutedEventArgs e) => ViewModel.Deactivate();
 
     private void OnCodeTextBoxKeyDown(object sender, KeyRoutedEventArgs e)
     {
