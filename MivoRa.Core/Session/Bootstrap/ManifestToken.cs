@@ -82,9 +82,9 @@ public static class ManifestToken
 
     static (SignedManifest? Signed, int Used) Decode(string text, int limit)
     {
-        var padded = Base64Strict.Decode(text, urlSafe: true);
-        if (padded is null) return (null, 0);
-        var (decompressed, used) = Inflate(padded, limit);
+        var compressed = Base64Strict.Decode(text, urlSafe: true);
+        if (compressed is null) return (null, 0);
+        var (decompressed, used) = Inflate(compressed, limit);
         if (decompressed is null) return (null, used);
         var newline = System.Array.IndexOf(decompressed, (byte)'\n');
         var next = newline > 0 ? System.Array.IndexOf(decompressed, (byte)'\n', newline + 1) : -1;
