@@ -227,16 +227,16 @@ public sealed class BootstrapRepository(
         // shape but from elsewhere is worth exactly as much as one from an attacker.
         var floor = Math.Max(PersistedFloor(), all.Count == 0 ? 0 : all.Max(Generation));
         var best = ManifestVerifier.Highest(found, now, floor, f => f.Manifest, current: false);
-        var held0 = ManifestVerifier.Highest(held, now, floor, m => m, current: true);
+        var heldManifest = ManifestVerifier.Highest(held, now, floor, m => m, current: true);
         // An expired manifest is held only when it is the stored one.
-        if (held0 is not null && held0 != stored && now >= held0.ExpiresAt) held0 = null;
+        if (heldManifest is not null && heldManifest != stored && now >= heldManifest.ExpiresAt) heldManifest = null;
         // Configured URLs come first and Distinct keeps first-seen order. Mirror URLs taken from
         // verified manifests must pass IsHttps.
         var mirrors = config.BootstrapUrls.Concat(held.SelectMany(m => m.MirrorUrls).Where(ManifestVerifier.IsHttps))
                                   .Distinct().ToList();
         var apis = held.SelectMany(m => m.ApiUrls)
                            .Select(u => u.TrimEnd('/') + "/v1/bootstrap").Distinct().ToList();
-        return new(floor, best?.Manifest, best?.Signed, held0, mirrors, apis);
+        return new(floor, best?.Manifest, best?.Signed, heldManifest, mirrors, apis);
     }
 
     private string FloorFile() => cacheFile() + ".floor";
@@ -291,10 +291,10 @@ public sealed class BootstrapRepository(
         }
     }
 
-    private static SignedManifest? Read(Func<string?> block)
+    private static SignedManifest? Read(Func<string?> readText)
     {
         // No seed configured reads as no seed, like an unreadable file.
-        try { return block() is { } text ? ApiJson.Decode<SignedManifest>(text) : null; }
+        try { return readText() is { } text ? ApiJson.Decode<SignedManifest>(text) : null; }
         catch (Exception ex) when (ex is IOException or UnauthorizedAccessException or JsonException)
         {
             return null;
