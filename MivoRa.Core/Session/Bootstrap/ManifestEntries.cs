@@ -66,9 +66,9 @@ public static class ManifestEntries
     {
         // Null when there is no manifest. A manifest expiring at 18:00 holds until 06:00 the next
         // day, and at exactly that instant the tunnel ends.
-        var expired = manifest?.ExpiresAt + ExpiredManifestGrace;
-        if (manifest is null || (expired is { } e && now >= e))
-            return new Following(Ends: true, [], Failover: false, LeaseEnd: null, EndsAt: expired);
+        var endsAt = manifest?.ExpiresAt + ExpiredManifestGrace;
+        if (manifest is null || (endsAt is { } e && now >= e))
+            return new Following(Ends: true, [], Failover: false, LeaseEnd: null, EndsAt: endsAt);
         var listed = manifest.Endpoints.Concat(manifest.ExtraEndpoints).ToList();
         // The entries the tunnel is working to: the answer's, as far as this list vouches for them.
         var answered = answerEndpoints is null ? [] : manifest.Vouched(answerEndpoints);
@@ -76,7 +76,7 @@ public static class ManifestEntries
         if (answered.Count == 0)
             answered = manifest.Vouched(running.Select(r => listed.StillListing(r) is { } entry ? entry with { TraceCountries = r.TraceCountries } : null).OfType<TransportEndpoint>());
         if (answered.Count == 0)
-            return new Following(Ends: true, answered, Failover: false, LeaseEnd: null, EndsAt: expired);
+            return new Following(Ends: true, answered, Failover: false, LeaseEnd: null, EndsAt: endsAt);
         // With no answer expiry there is no lease end.
         var leaseEnd = answerExpiresAt is { } a ? LeaseEnd(a, now) : (DateTimeOffset?)null;
         // An active ID missing from the running entries leaves current null, which forces
@@ -84,7 +84,7 @@ public static class ManifestEntries
         var current = active is null ? null : running.FirstOrDefault(e => e.Id == active);
         // The active entry is left when it is gone, or no longer among the entries to follow.
         var failover = active is not null && (current is null || answered.StillListing(current) is null);
-        return new Following(Ends: false, answered, Failover: failover, LeaseEnd: leaseEnd, EndsAt: expired);
+        return new Following(Ends: false, answered, Failover: failover, LeaseEnd: leaseEnd, EndsAt: endsAt);
     }
 
     /// <summary>
