@@ -17,7 +17,7 @@ public static class ManifestVerifier
 
     /// <summary>The candidate with the highest generation at or above <paramref name="floor"/> that has not expired at <paramref name="now"/> — or, with <paramref name="current"/>, whether it has expired or not; null when there is none.
     /// The candidates are already authenticated, so no signature check happens here.</summary>
-    public static T Highest<T>(IEnumerable<T> candidates, DateTimeOffset now, long floor, Func<T, BootstrapManifest> manifest, bool current = false) where T : class
+    public static T? Highest<T>(IEnumerable<T> candidates, DateTimeOffset now, long floor, Func<T, BootstrapManifest> manifest, bool current = false) where T : class
     {
         T? best = null;
         foreach (var candidate in candidates)
@@ -32,7 +32,7 @@ public static class ManifestVerifier
             if (best is null || m.Generation > manifest(best).Generation)
                 best = candidate;
         }
-        return best!;
+        return best;
     }
 
     /// <summary>An authentic manifest not stamped more than MaxIssueSkew after <paramref name="now"/>. Expiry is left to the caller.</summary>
@@ -75,7 +75,7 @@ public static class ManifestVerifier
         BootstrapManifest manifest;
         try
         {
-            manifest = ApiJson.Decode<BootstrapManifest>(System.Text.Encoding.UTF8.GetString(payload))!;
+            manifest = ApiJson.Decode<BootstrapManifest>(System.Text.Encoding.UTF8.GetString(payload));
         }
         catch (JsonException)
         {
