@@ -44,11 +44,11 @@ public sealed record TunnelSettings
         // Both bounds are inclusive: 100 and 60000 pass for the backoff minimum.
         static bool In(long v, long lo, long hi) => v >= lo && v <= hi;
 
-        var o = new List<string>();
+        var bad = new List<string>();
 
         void Check(string name, bool ok)
         {
-            if (!ok) o.Add(name);
+            if (!ok) bad.Add(name);
         }
 
         Check("renew_backoff_min_ms", In(RenewBackoffMinMs, 100, 60_000));
@@ -64,7 +64,7 @@ public sealed record TunnelSettings
         Check("lookup_timeout_ms", In(LookupTimeoutMs, 1000, 60_000));
         Check("api_attempt_timeout_ms", In(ApiAttemptTimeoutMs, 1000, 60_000));
         Check("api_stagger_ms", In(ApiStaggerMs, 100, 10_000));
-        return o;
+        return bad;
     }
 
     /// <summary>What a connection runs on. Fresh settings that pass
