@@ -16,8 +16,8 @@ namespace MivoRa.Client.Logic.Auth.Connections;
 /// Instance per MivoRa.Client.App.App
 /// <summary>
 /// Retries a record's DELETE until the harbor answers - a disconnect signed during login, an expired
-/// lease, a killed process, a network blip and a 5xx all defer small work rather than break it
-/// (architecture.md §13.18). A record leaves the pending table only once the harbor ANSWERS (a 2xx
+/// lease, a killed process, a network blip and a 5xx all defer small work rather than break it.
+/// A record leaves the pending table only once the harbor ANSWERS (a 2xx
 /// record removal, or a 404 the lease timer already removed), at the record's lease end, or at
 /// sign-out.
 /// </summary>
@@ -73,7 +73,7 @@ public sealed class LeaseReleases : ILeaseReleases, IEventMessageReceiver<Logged
     {
         //a record still releasing after a fresh attach for the session would drop the new DELETE's
         //answer and end the held lease - the store is keyed by the harbor's answer, not by a local
-        //record's job (pending-releases.md section 2)
+        //record's job
         lock (_settled)
         {
             // A session settled once is never queued again in this instance, so a late release for
@@ -87,7 +87,7 @@ public sealed class LeaseReleases : ILeaseReleases, IEventMessageReceiver<Logged
         // The earlier record's end and failure are kept when the new call carries none, so a
         // repeated release does not erase what was already known.
         var existing = _store.All().GetValueOrDefault(sessionId);
-        //the keep-until is the record's lease end, never extended (pending-releases.md §3); a
+        //the keep-until is the record's lease end, never extended; a
         //start-time end the caller could not parse falls back to the signing lease's own span
         _store.Put(sessionId, new PendingRelease(leaseEnd ?? _time.GetUtcNow() + ManifestEntries.MaxLease, end?.End ?? existing?.End, end?.Failure ?? existing?.Failure));
         lock (_settled)
@@ -121,8 +121,8 @@ public sealed class LeaseReleases : ILeaseReleases, IEventMessageReceiver<Logged
                     continue;
                 }
                 //a record past its keep-until is never sent: the lease already ended it on the
-                //harbor, so sending could only score an expected rejection (pending-releases.md
-                //section 5) - report once at the elapse instead, where the harbor hung with the
+                //harbor, so sending could only score an expected rejection
+                //- report once at the elapse instead, where the harbor hung with the
                 //lease still alive, and drop the record
                 if (_time.GetUtcNow() >= release.KeepUntil)
                 {
@@ -167,7 +167,7 @@ public sealed class LeaseReleases : ILeaseReleases, IEventMessageReceiver<Logged
         catch (ApiException e) when (e.Status == HttpStatusCode.TooManyRequests || (int)e.Status >= 500 || e.Code.Length == 0)
         {
             //a 429, a 5xx and any un-coded answer defer the small work - a proxy 200 with an empty
-            //body is the same kind of failure as a 5xx (connection-release.md section 15)
+            //body is the same kind of failure as a 5xx
             Reporting.Breadcrumb($"lease release kept: {id}", "lease", 
                 new System.Collections.Generic.Dictionary<string, string>()
                 {
@@ -194,7 +194,7 @@ public sealed class LeaseReleases : ILeaseReleases, IEventMessageReceiver<Logged
         catch (System.Exception e) when (e is System.Net.Http.HttpRequestException or System.IO.IOException or System.OperationCanceledException or MivoRa.Session.Bootstrap.ManifestException)
         {
             //no answer at all - the permanent failure this exists for: kept and retried, the
-            //contract's own words for "the ending stays lost" (connection-release.md section 15)
+            //contract's own words for "the ending stays lost"
             Reporting.Breadcrumb($"lease release kept: {id}", "lease", 
                 new System.Collections.Generic.Dictionary<string, string>()
                 {
@@ -291,7 +291,7 @@ public sealed class LeaseReleases : ILeaseReleases, IEventMessageReceiver<Logged
     }
 
     /// No further retries - the app is shutting down, and the restart's attach-time pass (or its
-    /// crash recovery) owns the work from here (connection-release.md §11).
+    /// crash recovery) owns the work from here.
     public void Stop()
     {
         lock (_timing)
@@ -310,7 +310,7 @@ public sealed class LeaseReleases : ILeaseReleases, IEventMessageReceiver<Logged
         _ = RetryAsync();
     }
 
-    /// A deferred diagnostic (section 3, point 2) - never a failure, whatever the class: the
+    /// A deferred diagnostic - never a failure, whatever the class: the
     /// ending stays lost and the next login's discovery reconstructs what can still be answered
     /// from the harbor's list.
     private void Drop(string id, PendingRelease release)
