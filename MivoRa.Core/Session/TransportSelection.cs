@@ -4,15 +4,15 @@ using System.Text.Json.Serialization;
 namespace MivoRa.Session;
 
 /// <summary>
-/// The hub-prescribed connection parameters (FILE_SPEC §11.8). Which protocol
+/// The hub-prescribed connection parameters. Which protocol
 /// (direct or via box), when, and with how many candidates is decided by the
 /// hub; the client only executes. Carried in PROVISION and PATH.
-/// Every wire value is validated at this decode boundary (§7.3), and the
-/// consistency problems a well-typed value can still carry (§12) stay
+/// Every wire value is validated at this decode boundary, and the
+/// consistency problems a well-typed value can still carry stay
 /// answerable, so they are reported (<see cref="Problems()"/>) and the previous
 /// row is kept rather than aborting (<see cref="Resolve"/>).
 /// <para>
-/// Business members are required (§4.3, §7.4): a missing member is a
+/// Business members are required: a missing member is a
 /// producing fault, not a neutral value.
 /// </para>
 /// </summary>
@@ -90,12 +90,12 @@ public sealed record TransportSelection
     public long ConnectSelectionBudgetMs { get; init; }
     public long StallRxHeaderBytes { get; init; }
 
-    /// <summary>The accepted header sizes (§11.8.2), clamped at this boundary.</summary>
+    /// <summary>The accepted header sizes, clamped at this boundary.</summary>
     [JsonIgnore]
     public long RxHeaderBytes => Math.Clamp(StallRxHeaderBytes, 0, 200);
 
     /// <summary>
-    /// Every numeric member checked against FILE_SPEC §11.8.2. The empty
+    /// Every numeric member checked against its bounds. The empty
     /// list means the values are valid; otherwise the names of the failing
     /// members.
     /// </summary>
