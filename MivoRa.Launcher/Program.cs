@@ -56,7 +56,7 @@ internal class Program {
                 @"SYSTEM\CurrentControlSet\Services\MivoRa Service");
             var command = service?.GetValue("ImagePath") as string;
             var activatedImage = service?.GetValue("MivoRaActivatedImagePath") as string;
-            return GetLabClientExePath(baseDirectory, command, activatedImage, out switching);
+            return GetRegisteredClientExePath(baseDirectory, command, activatedImage, out switching);
         }
 
         var current = new Version(0, 0, 0);
@@ -69,7 +69,7 @@ internal class Program {
         return current > new Version(0, 0, 0) ? Path.Combine(baseDirectory, $"v{current}", "MivoRa.Client.exe") : null;
     }
 
-    private static string? GetLabClientExePath(string root, string? command, string? activatedImage, out bool switching) {
+    private static string? GetRegisteredClientExePath(string root, string? command, string? activatedImage, out bool switching) {
         // A missing activated image never counts as a switch.
         switching = activatedImage != null
             && !string.Equals(command, activatedImage, StringComparison.OrdinalIgnoreCase);
