@@ -32,7 +32,7 @@ namespace MivoRa.Session.Vpn
 
         /// Reachability challenge against the Hub responder.
         public Task<Answer> Challenge(SocksCredentials socks, string kind, long timeoutMs,
-            CancellationToken ct = default) => Exchange(socks, kind, timeoutMs, 1, 0, null, ct);
+            CancellationToken ct = default) => Exchange(socks, kind, timeoutMs, Hvp1.OpChallenge, 0, null, ct);
 
         /// Bulk goodput: once the echo verifies, the payload is timed from
         /// its first byte onward.
@@ -40,7 +40,7 @@ namespace MivoRa.Session.Vpn
             long timeLimitMs, CancellationToken ct = default)
         {
             long? goodput = null;
-            var answered = await Exchange(socks, kind, timeLimitMs, 2, bytes,
+            var answered = await Exchange(socks, kind, timeLimitMs, Hvp1.OpBulk, bytes,
                 async (stream, token) =>
                 {
                     var chunk = new byte[Chunk];
@@ -102,9 +102,9 @@ namespace MivoRa.Session.Vpn
                     // Up to 80 bytes of the answer are read before verification. A shorter read
                     // still reaches Verify, which decides the outcome.
                     var answer = Hvp1.Verify(key, request, await Socks.ReadUpTo(stream,
-                        80, deadline.Token), kind);
+                        Hvp1.ResponseLength, deadline.Token), kind);
                     // The bulk payload is read only after the answer has been verified.
-                    if (answer.Outcome == Outcome.Verified && op == 2 && payload is not null)
+                    if (answer.Outcome == Outcome.Verified && op == Hvp1.OpBulk && payload is not null)
                         await payload(stream, deadline.Token);
                     return answer;
                 }
