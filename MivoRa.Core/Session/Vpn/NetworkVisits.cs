@@ -74,8 +74,8 @@ public sealed class NetworkVisits<N>(TransportMemory memory,
             }
 
             // newId may return null. It is forced non-null here without a check.
-            var visit2 = new Current(network, carrier, identity, newId()!);
-            current = visit2;
+            var started = new Current(network, carrier, identity, newId()!);
+            current = started;
             Async.Launch(async () =>
             {
                 var tag = await fetch(network);
@@ -83,22 +83,22 @@ public sealed class NetworkVisits<N>(TransportMemory memory,
                 {
                     // A fetch that finishes after its visit was replaced or lost writes nothing.
                     // The reference comparison tells apart two visits with equal fields.
-                    if (!ReferenceEquals(current, visit2))
+                    if (!ReferenceEquals(current, started))
                     {
                         return;
                     }
 
                     if (tag is not null)
                     {
-                        memory.Tagged(key, tag, p, visit2.Id, remembers);
+                        memory.Tagged(key, tag, p, started.Id, remembers);
                     }
                     else
                     {
-                        memory.Untagged(key, p, visit2.Id, remembers);
+                        memory.Untagged(key, p, started.Id, remembers);
                     }
                 }
             });
-            return visit2.Id;
+            return started.Id;
         }
     }
 
@@ -108,11 +108,11 @@ public sealed class NetworkVisits<N>(TransportMemory memory,
         IEnumerable<IPAddress> gateways, bool metered, string? carrier)
     {
         // The input is copied to a list once, so a lazy sequence is enumerated only once.
-        var gateways2 = gateways.ToList();
-        var four = gateways2.Where(a => a.AddressFamily == AddressFamily.InterNetwork).ToList();
+        var listed = gateways.ToList();
+        var four = listed.Where(a => a.AddressFamily == AddressFamily.InterNetwork).ToList();
         // Only IPv4 gateways are used when any exist, so adding an IPv6 gateway does not change
         // the identity. Ordinal sorting makes the string independent of gateway order.
-        var agreed = (four.Count > 0 ? four : gateways2)
+        var agreed = (four.Count > 0 ? four : listed)
             .Select(a => a.ToString()).Order(StringComparer.Ordinal);
         // Fields are joined in a fixed order with "|". A null interface or carrier becomes an
         // empty field, and metered becomes "true" or "false".
