@@ -181,18 +181,18 @@ public sealed class TransportMemory
 		static int failures(EndpointRecord e) => e?.ConsecutiveFailures ?? 0;
 		// Indices not ranked, split below into never-failed and failed; every offered index
 		// appears exactly once in the result.
-		List<int> mutable = [.. Enumerable.Range(0, endpoints.Count)
+		List<int> unranked = [.. Enumerable.Range(0, endpoints.Count)
 			.Where(i => !ranked.Contains(i))];
 		static bool noneFailed(EndpointRecord e) => failures(e) == 0;
-		static bool some(EndpointRecord e) => failures(e) != 0;
-		IEnumerable<int> last = mutable.Where(i => noneFailed(record.GetValueOrDefault(endpoints[i].Id)));
-		IOrderedEnumerable<int> failed = mutable
-			.Where(i => some(record.GetValueOrDefault(endpoints[i].Id)))
+		static bool someFailed(EndpointRecord e) => failures(e) != 0;
+		IEnumerable<int> clean = unranked.Where(i => noneFailed(record.GetValueOrDefault(endpoints[i].Id)));
+		IOrderedEnumerable<int> failed = unranked
+			.Where(i => someFailed(record.GetValueOrDefault(endpoints[i].Id)))
 			.OrderBy(i => failures(record.GetValueOrDefault(endpoints[i].Id)))
 			.ThenBy(i => record.GetValueOrDefault(endpoints[i].Id)?.FailedAt ?? long.MinValue);
 		// Failed endpoints go after the unranked ones that have not failed.
 		List<int> all = [.. ranked];
-		all.AddRange(last);
+		all.AddRange(clean);
 		all.AddRange(failed);
 		// RememberedBest is true only when memory ranked at least one endpoint, not merely when
 		// failures reordered the tail.
@@ -351,19 +351,19 @@ public sealed class TransportMemory
 		// has a valid carrier. An explicit tag always lands.
 		string remembered = live is not null && remembers
 			&& (live.Type != "cellular" || CarrierOf(live.Carrier).Length > 0) ? live.Tag : null;
-		string now0 = tag ?? remembered ?? Unknown;
+		string visitTag = tag ?? remembered ?? Unknown;
 		Visit previous = m.Visits.GetValueOrDefault(visit);
 		// The window is measured from THIS visit's own first tag: rows
 		// settled within it take the tag, later ones become unknown.
-		bool guard = previous is null || now - previous.Since < PendingTagMs;
+		bool inWindow = previous is null || now - previous.Since < PendingTagMs;
 		live ??= new(now, null, null, null, null, null, null, null, null);
 		if (tag is not null && remembers)
 			live = live with { Tag = tag, TagAt = now };
 		// Settling always refreshes UsedAt, creating the network record if none is live.
 		Put(m, key, live with { UsedAt = now }, p, now);
-		WithVisit(m, visit, new Visit(previous?.Since ?? now, now0, true));
+		WithVisit(m, visit, new Visit(previous?.Since ?? now, visitTag, true));
 		// The visit keeps its tag even when its pending rows are retagged unknown.
-		Retag(m, Pending + visit, guard ? now0 : Unknown);
+		Retag(m, Pending + visit, inWindow ? visitTag : Unknown);
 		return 0;
 	});
 
@@ -745,8 +745,8 @@ public sealed class TransportMemory
 			decoded = null;
 		// Re-encoded, so Save compares against the canonical form rather than the raw file text.
 		string stored = decoded is null ? null : Encode(decoded);
-		MemoryFile next = Unsaved.TryGetValue(file, out string alias)
-			? Decode(alias)
+		MemoryFile next = Unsaved.TryGetValue(file, out string unsaved)
+			? Decode(unsaved)
 			: decoded ?? new() { Salt = Convert.ToHexStringLower(RandomNumberGenerator.GetBytes(32)) };
 		return (stored, next);
 	}
