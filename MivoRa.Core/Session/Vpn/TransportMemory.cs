@@ -96,7 +96,7 @@ public sealed class TransportMemory
 
 	// --- report boundary ------------------------------------------------
 	private sealed record Step(string Key, string Visit, TransportEndpoint Endpoint,
-		Observation O);
+		Observation Observation);
 
 	public sealed record Ordered(ValueList<int> Order, bool RememberedBest);
 
@@ -395,7 +395,7 @@ public sealed class TransportMemory
 				var s = new Step(key, v, endpoint, o);
 				if (Observations.Result(o) != "ok")
 				{
-					if (failure is null || Observations.Rank(o) >= Observations.Rank(failure.O))
+					if (failure is null || Observations.Rank(o) >= Observations.Rank(failure.Observation))
 						failure = s;
 				}
 				else if (o == Observation.EgressOk) passed[endpoint.Id] = s;
@@ -482,7 +482,7 @@ public sealed class TransportMemory
 		// Attempt runs outside the lock and re-acquires it; `connecting` is already false, so the
 		// final row does not touch furthest or failure.
 		if (step is not null) Attempt(step.Key, Phase.Final, step.Endpoint,
-			step.O, durationMs, p, visit: step.Visit);
+			step.Observation, durationMs, p, visit: step.Visit);
 	}
 
 	// Hands out one bounded report per upload, or null when diagnostics are
