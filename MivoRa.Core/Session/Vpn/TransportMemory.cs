@@ -634,7 +634,7 @@ public sealed class TransportMemory
 	private void WithDue(MemoryFile m)
 	{
 		// An existing due time is kept so new activity cannot keep postponing the report.
-		if (m.ReportDueAt is { } existing) { _ = existing; return; }
+		if (m.ReportDueAt is not null) return;
 		m.ReportDueAt = wallNow() + ReportDelayMs
 			+ RandomNumberGenerator.GetInt32(60) * 60_000L;
 	}
