@@ -823,7 +823,7 @@ public sealed class TransportMemory
 	// stamp lands in the right day.
 	private static readonly DateOnly Epoch = new(1970, 1, 1);
 	private static string Day(long ms)
-		=> Epoch.AddDays((int)Math.Floor(ms / 8.64e7)).ToString("yyyy-MM-dd");
+		=> Epoch.AddDays((int)Math.Floor(ms / (double)DayMs)).ToString("yyyy-MM-dd");
 
 	private static bool IsFinal(string row) => row.Split(sep)[4] == Observations.Wire(Phase.Final);
 
