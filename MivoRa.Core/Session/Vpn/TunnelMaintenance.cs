@@ -417,7 +417,7 @@ public sealed class TunnelMaintenance(
         {
             halted = true;
             // a stop long after the last restart is answered quickly again
-            if (haltRestartAt is not { } session || t - session >= maxBackoff)
+            if (haltRestartAt is not { } lastRestart || t - lastRestart >= maxBackoff)
             {
                 haltBackoff = minBackoff;
                 haltRetryAt = t;
@@ -621,8 +621,8 @@ public sealed class TunnelMaintenance(
             return new(keepalive, true);
         var fallback = await renewOverPhysical(ct);
         // both paths down is one outage, recorded with both causes
-        return fallback is Renewal.Transient { Answered: false } overlayDown
-            ? new(new Renewal.Transient($"tunnel: {transient.Cause}; physical: {overlayDown.Cause}", Answered: false), false)
+        return fallback is Renewal.Transient { Answered: false } physicalDown
+            ? new(new Renewal.Transient($"tunnel: {transient.Cause}; physical: {physicalDown.Cause}", Answered: false), false)
             : new(fallback, false);
     }
 
