@@ -64,12 +64,12 @@ public static class TunnelEndPolicy
         string failureId, string startResult = null)
     {
         // True only for UserDisconnected and Revoked. A null reason is never treated as expected.
-        var pathological = reason is TunnelEndReason r && Expected.Contains(r);
+        var expected = reason is TunnelEndReason r && Expected.Contains(r);
         // Stage is "tunnel" once connected, otherwise the furthest observation's stage, or "start"
         // when none. For unexpected ends the result falls back from the observation to startResult
         // to the reason's wire form, with a null reason as "failed".
         var end = $"{(connected ? "connected" : "connecting")}/{(connected ? "tunnel" : (furthest is { } f ? Observations.Stage(f) : null) ?? "start")}/" +
-                  $"{(pathological ? (connected ? "ok" : "cancelled") : connected ? Wire(reason ?? TunnelEndReason.Failed) : (furthest is { } g ? Observations.Result(g) : null) ?? startResult ?? Wire(reason ?? TunnelEndReason.Failed))}";
+                  $"{(expected ? (connected ? "ok" : "cancelled") : connected ? Wire(reason ?? TunnelEndReason.Failed) : (furthest is { } g ? Observations.Result(g) : null) ?? startResult ?? Wire(reason ?? TunnelEndReason.Failed))}";
         // Of drops a malformed end or failure id, and yields null when both are dropped.
         return MivoRa.Session.Vpn.ClientEnd.Of(end, failureId);
     }
