@@ -24,7 +24,7 @@ public static class TransportSelector
 
         var results = Channel.CreateUnbounded<(int, Answer, long)>();
         var jobs = CancellationTokenSource.CreateLinkedTokenSource(probes);
-        void launch(int just, Answer answer, long offset) => results.Writer.TryWrite((just, answer, offset));
+        void deliver(int index, Answer answer, long at) => results.Writer.TryWrite((index, answer, at));
         try
         {
             while (true)
@@ -40,7 +40,7 @@ public static class TransportSelector
                 var now = Async.NowMs(time) - start;
 
                 foreach (var i in race.Advance(now))
-                    Async.Launch(async () => launch(i, await challenge(i, jobs.Token), Async.NowMs(time) - start));
+                    Async.Launch(async () => deliver(i, await challenge(i, jobs.Token), Async.NowMs(time) - start));
 
                 if (race.Decided)
                     return race;
