@@ -89,13 +89,13 @@ public static class TransportSelector
     {
         if (a.GoodputKbps is not { } x || b.GoodputKbps is not { } y)
             return false;
-        var ax = x >= policy.FastKbps;
-        var bx = y >= policy.FastKbps;
-        if (bx && !ax)
+        var aFast = x >= policy.FastKbps;
+        var bFast = y >= policy.FastKbps;
+        if (bFast && !aFast)
             return y >= policy.UpgradeGoodputRatio * x - Epsilon;
-        return ax && bx
+        return aFast && bFast
             ? b.RttMs <= policy.UpgradeRttRatio * a.RttMs + Epsilon && a.RttMs - b.RttMs >= policy.UpgradeRttMinGainMs
-            : !ax && !bx && y >= policy.UpgradeGoodputRatio * x - Epsilon && y - x >= policy.UpgradeGoodputMinGainKbps;
+            : !aFast && !bFast && y >= policy.UpgradeGoodputRatio * x - Epsilon && y - x >= policy.UpgradeGoodputMinGainKbps;
     }
 }
 
