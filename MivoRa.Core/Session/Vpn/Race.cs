@@ -59,11 +59,11 @@ public sealed class Race
         var withGrace = first + policy.GraceMs;
         if (!rememberedBest)
             return withGrace;
-        var answer = done[0];
-        if (answer >= 0 && answer <= withGrace)
+        var bestDone = done[0];
+        if (bestDone >= 0 && bestDone <= withGrace)
             return withGrace;
-        if (answer >= 0 && answer <= first + policy.GracePendingBestMs)
-            return answer;
+        if (bestDone >= 0 && bestDone <= first + policy.GracePendingBestMs)
+            return bestDone;
         return first + policy.GracePendingBestMs;
     }
 
