@@ -122,11 +122,11 @@ public static class Hvp1
         long at = BinaryPrimitives.ReadInt64BigEndian(response.AsSpan(8));
         long lease = BinaryPrimitives.ReadInt64BigEndian(response.AsSpan(16));
         // Bit 0 of byte 7 marks the epoch at 26-29 as present; otherwise ExitEpoch stays null.
-        long? fresh = (response[7] & 1) != 0
+        long? epoch = (response[7] & 1) != 0
             ? BinaryPrimitives.ReadUInt32BigEndian(response.AsSpan(26))
             : null;
         return new Answer(Outcome.Verified, state, at, lease,
-            Encoding.ASCII.GetString(response, 24, 2), fresh);
+            Encoding.ASCII.GetString(response, 24, 2), epoch);
     }
 
     /// <summary>
