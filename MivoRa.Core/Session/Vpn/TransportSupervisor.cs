@@ -225,7 +225,7 @@ public sealed class TransportSupervisor : ITransportWatch
       int firstPick;
       // A missing pin becomes -1. The pin only counts while that index still belongs to the group,
       // since an index can be pinned before the roster changes.
-      lock (gate) firstPick = picks.TryGetValue(g.Key, out var pin) ? pin : (int?)null ?? -1;
+      lock (gate) firstPick = picks.TryGetValue(g.Key, out var pin) ? pin : -1;
       return firstPick >= 0 && all.Contains(firstPick) ? firstPick
         : current is { } c && all.Contains(c) ? c
         : all[0];
@@ -451,7 +451,7 @@ public sealed class TransportSupervisor : ITransportWatch
         // while unknown-session runs continue and no bad MAC was seen.
         if (failedRaces - 1 < p.RaceRetryWaitsMs.Count) wait = p.RaceRetryWaitsMs[failedRaces - 1];
         else if (!unknownRun.HasValue || badMac) break;
-        else { var waits = p.RaceRetryWaitsMs; wait = waits[^1]; }
+        else wait = p.RaceRetryWaitsMs[^1];
         // The wait is skipped and the connect ends if waiting would reach the give-up deadline.
         // For example, with GiveUpMs 60000, 55000 spent and a wait of 8000, the connect stops.
         if (Now - start + wait >= p.GiveUpMs) break;
