@@ -363,7 +363,7 @@ public sealed class TransportSupervisor : ITransportWatch
   public async Task<Proof?> ProveChosen(Action? blocking, CancellationToken ct)
   {
     if (chosen is not { } index) return null;
-    if (chosenPhase is { } spoke) phase = spoke;
+    if (chosenPhase is { } choicePhase) phase = choicePhase;
     var raced = chosenRace;
     var passed = Allowed(index) ? await Proven(index, ct) : Proof.Fail;
     // While the proof was awaited, a reroute or recheck may have chosen something else; the result
@@ -460,8 +460,8 @@ public sealed class TransportSupervisor : ITransportWatch
       again = false;
       await ReadKey();
       var raceKey = key!;
-      var apiOrder = memory.Order(key!, candidates, p);
-      var pool = apiOrder.Order.Where(i => !excluded.Contains(Hub(i))).ToList();
+      var order = memory.Order(key!, candidates, p);
+      var pool = order.Order.Where(i => !excluded.Contains(Hub(i))).ToList();
       if (pool.Count == 0 || !raceFits)
       {
         // Nothing left to race, or no headroom for another race: only owed fallbacks remain.
@@ -473,7 +473,7 @@ public sealed class TransportSupervisor : ITransportWatch
       }
       // Remembered-best racing applies only when the pool still starts with the memory's top pick,
       // since excluded hubs may have removed it.
-      var race = await RunRace(pool, apiOrder.RememberedBest && pool[0] == apiOrder.Order[0], ct);
+      var race = await RunRace(pool, order.RememberedBest && pool[0] == order.Order[0], ct);
       if (race.Winner >= 0)
       {
         var index = pool[race.Winner];
@@ -734,8 +734,8 @@ public sealed class TransportSupervisor : ITransportWatch
     if (raced.Winner < 0)
     {
       // Nothing clean: hold a candidate that verified, if any.
-      var remembered = Array.FindIndex(raced.Outcomes, a => a?.Outcome == Outcome.Verified);
-      held = remembered < 0 ? null : race[remembered];
+      var firstVerified = Array.FindIndex(raced.Outcomes, a => a?.Outcome == Outcome.Verified);
+      held = firstVerified < 0 ? null : race[firstVerified];
       if (held is null) foreign.Clear();
       return held is not null;
     }
@@ -1024,13 +1024,13 @@ public sealed class TransportSupervisor : ITransportWatch
     // winner's enters firsts.
     var firsts = answered.Where(i => hubs.Add(Hub(i))).ToList();
     var rest = candidates.Select((e, i) => (e, i)).ToList();
-    var remembered = new List<int>();
+    var remaining = new List<int>();
     foreach (var (e, i) in rest)
       if (!@out.Contains(Hub(i)) && !hubs.Contains(Hub(i)) && !race.Failed.Contains(i) && !failedHere.Contains(i) &&
-          Allowed(i) && hubs.Add(Hub(i))) remembered.Add(i);
+          Allowed(i) && hubs.Add(Hub(i))) remaining.Add(i);
     var order = new List<int> { w };
     order.AddRange(firsts);
-    order.AddRange(remembered);
+    order.AddRange(remaining);
     order.AddRange(answered.Where(i => !firsts.Contains(i)));
     return order;
   }
