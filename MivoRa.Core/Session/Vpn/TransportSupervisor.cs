@@ -1016,19 +1016,19 @@ public sealed class TransportSupervisor : ITransportWatch
 
   /// The winner, then one answering lane per other hub, then one lane of each remaining
   /// allowed hub that did not fail, then the answering hubs' other lanes.
-  private List<int> Order(int w, Raced race, IReadOnlySet<string> @out, IReadOnlySet<int> failedHere)
+  private List<int> Order(int winner, Raced race, IReadOnlySet<string> excluded, IReadOnlySet<int> failedHere)
   {
-    var answered = race.Answered.Where(i => i != w && !@out.Contains(Hub(i))).ToList();
-    var hubs = new HashSet<string> { Hub(w) };
+    var answered = race.Answered.Where(i => i != winner && !excluded.Contains(Hub(i))).ToList();
+    var hubs = new HashSet<string> { Hub(winner) };
     // HashSet.Add filters duplicates, so only the first answering lane of each hub other than the
     // winner's enters firsts.
     var firsts = answered.Where(i => hubs.Add(Hub(i))).ToList();
     var rest = candidates.Select((e, i) => (e, i)).ToList();
     var remaining = new List<int>();
     foreach (var (e, i) in rest)
-      if (!@out.Contains(Hub(i)) && !hubs.Contains(Hub(i)) && !race.Failed.Contains(i) && !failedHere.Contains(i) &&
+      if (!excluded.Contains(Hub(i)) && !hubs.Contains(Hub(i)) && !race.Failed.Contains(i) && !failedHere.Contains(i) &&
           Allowed(i) && hubs.Add(Hub(i))) remaining.Add(i);
-    var order = new List<int> { w };
+    var order = new List<int> { winner };
     order.AddRange(firsts);
     order.AddRange(remaining);
     order.AddRange(answered.Where(i => !firsts.Contains(i)));
@@ -1039,27 +1039,27 @@ public sealed class TransportSupervisor : ITransportWatch
   /// winner: from fresh samples, or by measuring the race order first. Returns the winner
   /// itself when nothing better proves, and null when the better candidate's exit belongs
   /// to the winner's own hub.
-  private async Task<(int, Verified)?> StartOn(int w, Verified proven, IReadOnlySet<string> @out, Raced race, Action? blocking, CancellationToken ct)
+  private async Task<(int, Verified)?> StartOn(int winner, Verified proven, IReadOnlySet<string> excluded, Raced race, Action? blocking, CancellationToken ct)
   {
     var budget = p.ConnectSelectionBudgetMs;
     var network = key!;
     var seen = keySeen;
-    if (budget <= 0 || changes.Count != seen) return (w, proven);
+    if (budget <= 0 || changes.Count != seen) return (winner, proven);
     var started = Now;
     Sample? stored = null;
     if (FreshSample())
     {
-      stored = Preferred(Samples(), w, @out);
-      if (stored is null) return (w, proven);
+      stored = Preferred(Samples(), winner, excluded);
+      if (stored is null) return (winner, proven);
     }
     var c = conditions();
     var records = memory.Network(network, p)?.Endpoints ?? new OrderedDictionary<string, EndpointRecord>();
     var failing = Enumerable.Range(0, candidates.Count)
       .Where(i => (records.GetValueOrDefault(candidates[i].Id)?.ConsecutiveFailures ?? 0) > 0).ToHashSet();
-    var order = Order(w, race, @out, failing);
+    var order = Order(winner, race, excluded, failing);
     if (stored is null)
     {
-      if (sampledKey == network || !c.Awake || c.Saver || order.Count < 2) return (w, proven);
+      if (sampledKey == network || !c.Awake || c.Saver || order.Count < 2) return (winner, proven);
       sampledKey = network;
       memory.Measuring(network, order.Concat(race.Pool).Concat(Enumerable.Range(0, candidates.Count)).Distinct().Select(i => candidates[i].Id), p);
     }
@@ -1068,7 +1068,7 @@ public sealed class TransportSupervisor : ITransportWatch
     if (blocking is not null && Active is not null)
     {
       blocking();
-      if (!await SwitchTo(null)) return (w, proven);
+      if (!await SwitchTo(null)) return (winner, proven);
     }
     var stepCts = CancellationTokenSource.CreateLinkedTokenSource(probes);
     var step = Async.Launch<(int, Proof)?>(async () =>
@@ -1098,7 +1098,7 @@ public sealed class TransportSupervisor : ITransportWatch
         await storing.WaitAsync(stepCts.Token);
         try { done = [.. ended]; }
         finally { storing.Release(); }
-        target = Preferred(Samples().Where(s => done.Contains(s.Index)).ToList(), w, @out);
+        target = Preferred(Samples().Where(s => done.Contains(s.Index)).ToList(), winner, excluded);
         if (target is null) return null;
       }
       var answer = await Ask(target.Index, p.ChallengeTimeoutMs, stepCts.Token);
@@ -1120,15 +1120,15 @@ public sealed class TransportSupervisor : ITransportWatch
       }, ct);
     }
     finally { Async.Stop(stepCts); }
-    if (!result.Item1 || result.Item2 is not { } outcome) return (w, proven);
+    if (!result.Item1 || result.Item2 is not { } outcome) return (winner, proven);
     if (outcome.Item2 is Proof.ForeignExit)
     {
       // A foreign exit on the winner's own hub makes the winner suspect too, so the connect must
       // treat this hub as out.
-      if (Hub(outcome.Item1) == Hub(w)) return null;
+      if (Hub(outcome.Item1) == Hub(winner)) return null;
       foreign.Add(Hub(outcome.Item1));
     }
-    return outcome.Item2.Proven is { } better ? (outcome.Item1, better) : (w, proven);
+    return outcome.Item2.Proven is { } better ? (outcome.Item1, better) : (winner, proven);
   }
 
   // Stored samples of the current network; candidates no longer listed count as unverified.
@@ -1136,12 +1136,12 @@ public sealed class TransportSupervisor : ITransportWatch
     memory.Samples(memory.Network(key!, p)?.Endpoints ?? new OrderedDictionary<string, EndpointRecord>(), candidates)
       .Select(s => Allowed(s.Index) ? s : s with { Verified = false }).ToList();
 
-  // The best-ranked other candidate worth upgrading to from a verified w, or null.
-  private Sample? Preferred(List<Sample> samples, int w, IReadOnlySet<string> @out)
+  // The best-ranked other candidate worth upgrading to from a verified winner, or null.
+  private Sample? Preferred(List<Sample> samples, int winner, IReadOnlySet<string> excluded)
   {
-    var current = samples.FirstOrDefault(s => s.Index == w && s.Verified);
+    var current = samples.FirstOrDefault(s => s.Index == winner && s.Verified);
     if (current is null) return null;
-    var best = TransportSelector.Rank(samples, p.FastKbps).FirstOrDefault(s => s.Index != w && !@out.Contains(Hub(s.Index)));
+    var best = TransportSelector.Rank(samples, p.FastKbps).FirstOrDefault(s => s.Index != winner && !excluded.Contains(Hub(s.Index)));
     return best is not null && TransportSelector.UpgradeWorth(current, best, p) ? best : null;
   }
 
