@@ -286,7 +286,7 @@ public static partial class XrayConfigBuilder
     {
         var endpoint = candidate.Endpoint;
         // The selection parameters are required only for hysteria2. VLESS candidates accept null.
-        var network = selection ?? throw new ArgumentException("hysteria2 needs the server's transport selection parameters");
+        var parameters = selection ?? throw new ArgumentException("hysteria2 needs the server's transport selection parameters");
         var obfs = endpoint.ObfsPassword;
         Require(obfs is not null && Base64Key().IsMatch(obfs), "hysteria2 endpoint needs an obfuscation password");
         var hop = endpoint.HopPorts is { } raw ? HopPortsPattern().Match(raw) : null;
@@ -328,7 +328,7 @@ public static partial class XrayConfigBuilder
                             ["settings"] = new JsonObject
                             {
                                 ["mode"] = "intervalremote",
-                                ["interval"] = $"{network.Hy2HopIntervalMinMs / 1000}-{network.Hy2HopIntervalMaxMs / 1000}",
+                                ["interval"] = $"{parameters.Hy2HopIntervalMinMs / 1000}-{parameters.Hy2HopIntervalMaxMs / 1000}",
                                 ["remotePorts"] = $"{endpoint.Port},{endpoint.HopPorts}",
                             },
                         }),
@@ -337,12 +337,12 @@ public static partial class XrayConfigBuilder
                     {
                         ["congestion"] = "bbr",
                         ["bbrProfile"] = "standard",
-                        ["initStreamReceiveWindow"] = network.Hy2StreamWindowBytes,
-                        ["maxStreamReceiveWindow"] = network.Hy2StreamWindowMaxBytes,
-                        ["initConnectionReceiveWindow"] = network.Hy2ConnWindowBytes,
-                        ["maxConnectionReceiveWindow"] = network.Hy2ConnWindowMaxBytes,
-                        ["maxIdleTimeout"] = (standby ? network.Hy2IdleTimeoutStandbyMs : network.Hy2IdleTimeoutActiveMs) / 1000,
-                        ["keepAlivePeriod"] = standby ? 0 : network.Hy2KeepAliveMs / 1000,
+                        ["initStreamReceiveWindow"] = parameters.Hy2StreamWindowBytes,
+                        ["maxStreamReceiveWindow"] = parameters.Hy2StreamWindowMaxBytes,
+                        ["initConnectionReceiveWindow"] = parameters.Hy2ConnWindowBytes,
+                        ["maxConnectionReceiveWindow"] = parameters.Hy2ConnWindowMaxBytes,
+                        ["maxIdleTimeout"] = (standby ? parameters.Hy2IdleTimeoutStandbyMs : parameters.Hy2IdleTimeoutActiveMs) / 1000,
+                        ["keepAlivePeriod"] = standby ? 0 : parameters.Hy2KeepAliveMs / 1000,
                     },
                 },
             },
