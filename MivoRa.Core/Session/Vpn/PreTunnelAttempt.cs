@@ -2,7 +2,7 @@ using System.Net.Http;
 using System.Net.Security;
 using System.Net.Sockets;
 using System.Security.Authentication;
-using ConnectionManifestException = MivoRa.Session.Bootstrap.ManifestException;
+using MivoRa.Session.Bootstrap;
 
 namespace MivoRa.Session.Vpn;
 
@@ -139,7 +139,7 @@ public sealed class PreTunnelAttempt
             return null;
         }
 
-        if (e is ConnectionManifestException)
+        if (e is ManifestException)
         {
             return "manifest";
         }
