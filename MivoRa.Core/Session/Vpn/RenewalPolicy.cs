@@ -1,6 +1,5 @@
 using System.Text.Json;
 using MivoRa.Session.Bootstrap;
-using ManifestEntries = MivoRa.Session.Bootstrap.ManifestEntries;
 
 namespace MivoRa.Session.Vpn;
 
