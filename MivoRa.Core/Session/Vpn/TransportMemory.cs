@@ -222,11 +222,11 @@ public sealed class TransportMemory
 		// make the network look less recent than it is.
 		Update(key, p, at ?? wallNow(), (r, now) =>
 		{
-			if (r.Endpoints.GetValueOrDefault(endpoint.Id) is not { } e0)
-				e0 = new EndpointRecord(null, null, 0, null, null, null);
+			if (r.Endpoints.GetValueOrDefault(endpoint.Id) is not { } before)
+				before = new EndpointRecord(null, null, 0, null, null, null);
 			EndpointRecord e = answer.Outcome == Outcome.Verified
-				? e0 with { VerifiedAt = now, ConsecutiveFailures = 0 }
-				: e0 with { FailedAt = now, ConsecutiveFailures = e0.ConsecutiveFailures + 1 };
+				? before with { VerifiedAt = now, ConsecutiveFailures = 0 }
+				: before with { FailedAt = now, ConsecutiveFailures = before.ConsecutiveFailures + 1 };
 			// Only the egress country, only when it is ISO-shaped: it goes into
 			// a report, so nothing else (no IP, no URL) round-trips through here.
 			string country = answer.AccessCountry;
@@ -248,12 +248,12 @@ public sealed class TransportMemory
 		TransportSelection p)
 		=> Update(key, p, wallNow(), (r, now) =>
 		{
-			if (r.Endpoints.GetValueOrDefault(endpointId) is not { } e0)
-				e0 = new EndpointRecord(null, null, 0, null, null, null);
-			EndpointRecord e = e0 with
+			if (r.Endpoints.GetValueOrDefault(endpointId) is not { } before)
+				before = new EndpointRecord(null, null, 0, null, null, null);
+			EndpointRecord e = before with
 			{
-				RttMs = Ewma(e0.RttMs, rttMs, p.RttAlpha),
-				GoodputKbps = Ewma(e0.GoodputKbps, goodputKbps, p.GoodputAlpha),
+				RttMs = Ewma(before.RttMs, rttMs, p.RttAlpha),
+				GoodputKbps = Ewma(before.GoodputKbps, goodputKbps, p.GoodputAlpha),
 				SampledAt = now,
 			};
 			return r.WithEndpoint(endpointId, e);
