@@ -96,7 +96,7 @@ public sealed class TransportMemory
 
 	// --- report boundary ------------------------------------------------
 	private sealed record Step(string Key, string Visit, TransportEndpoint Endpoint,
-		Observation O);
+		Observation Observation);
 
 	public sealed record Ordered(ValueList<int> Order, bool RememberedBest);
 
@@ -181,18 +181,18 @@ public sealed class TransportMemory
 		static int failures(EndpointRecord e) => e?.ConsecutiveFailures ?? 0;
 		// Indices not ranked, split below into never-failed and failed; every offered index
 		// appears exactly once in the result.
-		List<int> mutable = [.. Enumerable.Range(0, endpoints.Count)
+		List<int> unranked = [.. Enumerable.Range(0, endpoints.Count)
 			.Where(i => !ranked.Contains(i))];
 		static bool noneFailed(EndpointRecord e) => failures(e) == 0;
-		static bool some(EndpointRecord e) => failures(e) != 0;
-		IEnumerable<int> last = mutable.Where(i => noneFailed(record.GetValueOrDefault(endpoints[i].Id)));
-		IOrderedEnumerable<int> failed = mutable
-			.Where(i => some(record.GetValueOrDefault(endpoints[i].Id)))
+		static bool someFailed(EndpointRecord e) => failures(e) != 0;
+		IEnumerable<int> clean = unranked.Where(i => noneFailed(record.GetValueOrDefault(endpoints[i].Id)));
+		IOrderedEnumerable<int> failed = unranked
+			.Where(i => someFailed(record.GetValueOrDefault(endpoints[i].Id)))
 			.OrderBy(i => failures(record.GetValueOrDefault(endpoints[i].Id)))
 			.ThenBy(i => record.GetValueOrDefault(endpoints[i].Id)?.FailedAt ?? long.MinValue);
 		// Failed endpoints go after the unranked ones that have not failed.
 		List<int> all = [.. ranked];
-		all.AddRange(last);
+		all.AddRange(clean);
 		all.AddRange(failed);
 		// RememberedBest is true only when memory ranked at least one endpoint, not merely when
 		// failures reordered the tail.
@@ -222,11 +222,11 @@ public sealed class TransportMemory
 		// make the network look less recent than it is.
 		Update(key, p, at ?? wallNow(), (r, now) =>
 		{
-			if (r.Endpoints.GetValueOrDefault(endpoint.Id) is not { } e0)
-				e0 = new EndpointRecord(null, null, 0, null, null, null);
+			if (r.Endpoints.GetValueOrDefault(endpoint.Id) is not { } before)
+				before = new EndpointRecord(null, null, 0, null, null, null);
 			EndpointRecord e = answer.Outcome == Outcome.Verified
-				? e0 with { VerifiedAt = now, ConsecutiveFailures = 0 }
-				: e0 with { FailedAt = now, ConsecutiveFailures = e0.ConsecutiveFailures + 1 };
+				? before with { VerifiedAt = now, ConsecutiveFailures = 0 }
+				: before with { FailedAt = now, ConsecutiveFailures = before.ConsecutiveFailures + 1 };
 			// Only the egress country, only when it is ISO-shaped: it goes into
 			// a report, so nothing else (no IP, no URL) round-trips through here.
 			string country = answer.AccessCountry;
@@ -248,12 +248,12 @@ public sealed class TransportMemory
 		TransportSelection p)
 		=> Update(key, p, wallNow(), (r, now) =>
 		{
-			if (r.Endpoints.GetValueOrDefault(endpointId) is not { } e0)
-				e0 = new EndpointRecord(null, null, 0, null, null, null);
-			EndpointRecord e = e0 with
+			if (r.Endpoints.GetValueOrDefault(endpointId) is not { } before)
+				before = new EndpointRecord(null, null, 0, null, null, null);
+			EndpointRecord e = before with
 			{
-				RttMs = Ewma(e0.RttMs, rttMs, p.RttAlpha),
-				GoodputKbps = Ewma(e0.GoodputKbps, goodputKbps, p.GoodputAlpha),
+				RttMs = Ewma(before.RttMs, rttMs, p.RttAlpha),
+				GoodputKbps = Ewma(before.GoodputKbps, goodputKbps, p.GoodputAlpha),
 				SampledAt = now,
 			};
 			return r.WithEndpoint(endpointId, e);
@@ -351,19 +351,19 @@ public sealed class TransportMemory
 		// has a valid carrier. An explicit tag always lands.
 		string remembered = live is not null && remembers
 			&& (live.Type != "cellular" || CarrierOf(live.Carrier).Length > 0) ? live.Tag : null;
-		string now0 = tag ?? remembered ?? Unknown;
+		string visitTag = tag ?? remembered ?? Unknown;
 		Visit previous = m.Visits.GetValueOrDefault(visit);
 		// The window is measured from THIS visit's own first tag: rows
 		// settled within it take the tag, later ones become unknown.
-		bool guard = previous is null || now - previous.Since < PendingTagMs;
+		bool inWindow = previous is null || now - previous.Since < PendingTagMs;
 		live ??= new(now, null, null, null, null, null, null, null, null);
 		if (tag is not null && remembers)
 			live = live with { Tag = tag, TagAt = now };
 		// Settling always refreshes UsedAt, creating the network record if none is live.
 		Put(m, key, live with { UsedAt = now }, p, now);
-		WithVisit(m, visit, new Visit(previous?.Since ?? now, now0, true));
+		WithVisit(m, visit, new Visit(previous?.Since ?? now, visitTag, true));
 		// The visit keeps its tag even when its pending rows are retagged unknown.
-		Retag(m, Pending + visit, guard ? now0 : Unknown);
+		Retag(m, Pending + visit, inWindow ? visitTag : Unknown);
 		return 0;
 	});
 
@@ -395,7 +395,7 @@ public sealed class TransportMemory
 				var s = new Step(key, v, endpoint, o);
 				if (Observations.Result(o) != "ok")
 				{
-					if (failure is null || Observations.Rank(o) >= Observations.Rank(failure.O))
+					if (failure is null || Observations.Rank(o) >= Observations.Rank(failure.Observation))
 						failure = s;
 				}
 				else if (o == Observation.EgressOk) passed[endpoint.Id] = s;
@@ -482,7 +482,7 @@ public sealed class TransportMemory
 		// Attempt runs outside the lock and re-acquires it; `connecting` is already false, so the
 		// final row does not touch furthest or failure.
 		if (step is not null) Attempt(step.Key, Phase.Final, step.Endpoint,
-			step.O, durationMs, p, visit: step.Visit);
+			step.Observation, durationMs, p, visit: step.Visit);
 	}
 
 	// Hands out one bounded report per upload, or null when diagnostics are
@@ -634,7 +634,7 @@ public sealed class TransportMemory
 	private void WithDue(MemoryFile m)
 	{
 		// An existing due time is kept so new activity cannot keep postponing the report.
-		if (m.ReportDueAt is { } existing) { _ = existing; return; }
+		if (m.ReportDueAt is not null) return;
 		m.ReportDueAt = wallNow() + ReportDelayMs
 			+ RandomNumberGenerator.GetInt32(60) * 60_000L;
 	}
@@ -745,8 +745,8 @@ public sealed class TransportMemory
 			decoded = null;
 		// Re-encoded, so Save compares against the canonical form rather than the raw file text.
 		string stored = decoded is null ? null : Encode(decoded);
-		MemoryFile next = Unsaved.TryGetValue(file, out string alias)
-			? Decode(alias)
+		MemoryFile next = Unsaved.TryGetValue(file, out string unsaved)
+			? Decode(unsaved)
 			: decoded ?? new() { Salt = Convert.ToHexStringLower(RandomNumberGenerator.GetBytes(32)) };
 		return (stored, next);
 	}
@@ -823,7 +823,7 @@ public sealed class TransportMemory
 	// stamp lands in the right day.
 	private static readonly DateOnly Epoch = new(1970, 1, 1);
 	private static string Day(long ms)
-		=> Epoch.AddDays((int)Math.Floor(ms / 8.64e7)).ToString("yyyy-MM-dd");
+		=> Epoch.AddDays((int)Math.Floor(ms / (double)DayMs)).ToString("yyyy-MM-dd");
 
 	private static bool IsFinal(string row) => row.Split(sep)[4] == Observations.Wire(Phase.Final);
 

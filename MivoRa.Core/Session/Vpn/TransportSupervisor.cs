@@ -225,7 +225,7 @@ public sealed class TransportSupervisor : ITransportWatch
       int firstPick;
       // A missing pin becomes -1. The pin only counts while that index still belongs to the group,
       // since an index can be pinned before the roster changes.
-      lock (gate) firstPick = picks.TryGetValue(g.Key, out var pin) ? pin : (int?)null ?? -1;
+      lock (gate) firstPick = picks.TryGetValue(g.Key, out var pin) ? pin : -1;
       return firstPick >= 0 && all.Contains(firstPick) ? firstPick
         : current is { } c && all.Contains(c) ? c
         : all[0];
@@ -363,7 +363,7 @@ public sealed class TransportSupervisor : ITransportWatch
   public async Task<Proof?> ProveChosen(Action? blocking, CancellationToken ct)
   {
     if (chosen is not { } index) return null;
-    if (chosenPhase is { } spoke) phase = spoke;
+    if (chosenPhase is { } choicePhase) phase = choicePhase;
     var raced = chosenRace;
     var passed = Allowed(index) ? await Proven(index, ct) : Proof.Fail;
     // While the proof was awaited, a reroute or recheck may have chosen something else; the result
@@ -451,7 +451,7 @@ public sealed class TransportSupervisor : ITransportWatch
         // while unknown-session runs continue and no bad MAC was seen.
         if (failedRaces - 1 < p.RaceRetryWaitsMs.Count) wait = p.RaceRetryWaitsMs[failedRaces - 1];
         else if (!unknownRun.HasValue || badMac) break;
-        else { var waits = p.RaceRetryWaitsMs; wait = waits[^1]; }
+        else wait = p.RaceRetryWaitsMs[^1];
         // The wait is skipped and the connect ends if waiting would reach the give-up deadline.
         // For example, with GiveUpMs 60000, 55000 spent and a wait of 8000, the connect stops.
         if (Now - start + wait >= p.GiveUpMs) break;
@@ -460,8 +460,8 @@ public sealed class TransportSupervisor : ITransportWatch
       again = false;
       await ReadKey();
       var raceKey = key!;
-      var apiOrder = memory.Order(key!, candidates, p);
-      var pool = apiOrder.Order.Where(i => !excluded.Contains(Hub(i))).ToList();
+      var order = memory.Order(key!, candidates, p);
+      var pool = order.Order.Where(i => !excluded.Contains(Hub(i))).ToList();
       if (pool.Count == 0 || !raceFits)
       {
         // Nothing left to race, or no headroom for another race: only owed fallbacks remain.
@@ -473,7 +473,7 @@ public sealed class TransportSupervisor : ITransportWatch
       }
       // Remembered-best racing applies only when the pool still starts with the memory's top pick,
       // since excluded hubs may have removed it.
-      var race = await RunRace(pool, apiOrder.RememberedBest && pool[0] == apiOrder.Order[0], ct);
+      var race = await RunRace(pool, order.RememberedBest && pool[0] == order.Order[0], ct);
       if (race.Winner >= 0)
       {
         var index = pool[race.Winner];
@@ -734,8 +734,8 @@ public sealed class TransportSupervisor : ITransportWatch
     if (raced.Winner < 0)
     {
       // Nothing clean: hold a candidate that verified, if any.
-      var remembered = Array.FindIndex(raced.Outcomes, a => a?.Outcome == Outcome.Verified);
-      held = remembered < 0 ? null : race[remembered];
+      var firstVerified = Array.FindIndex(raced.Outcomes, a => a?.Outcome == Outcome.Verified);
+      held = firstVerified < 0 ? null : race[firstVerified];
       if (held is null) foreign.Clear();
       return held is not null;
     }
@@ -1016,21 +1016,21 @@ public sealed class TransportSupervisor : ITransportWatch
 
   /// The winner, then one answering lane per other hub, then one lane of each remaining
   /// allowed hub that did not fail, then the answering hubs' other lanes.
-  private List<int> Order(int w, Raced race, IReadOnlySet<string> @out, IReadOnlySet<int> failedHere)
+  private List<int> Order(int winner, Raced race, IReadOnlySet<string> excluded, IReadOnlySet<int> failedHere)
   {
-    var answered = race.Answered.Where(i => i != w && !@out.Contains(Hub(i))).ToList();
-    var hubs = new HashSet<string> { Hub(w) };
+    var answered = race.Answered.Where(i => i != winner && !excluded.Contains(Hub(i))).ToList();
+    var hubs = new HashSet<string> { Hub(winner) };
     // HashSet.Add filters duplicates, so only the first answering lane of each hub other than the
     // winner's enters firsts.
     var firsts = answered.Where(i => hubs.Add(Hub(i))).ToList();
     var rest = candidates.Select((e, i) => (e, i)).ToList();
-    var remembered = new List<int>();
+    var remaining = new List<int>();
     foreach (var (e, i) in rest)
-      if (!@out.Contains(Hub(i)) && !hubs.Contains(Hub(i)) && !race.Failed.Contains(i) && !failedHere.Contains(i) &&
-          Allowed(i) && hubs.Add(Hub(i))) remembered.Add(i);
-    var order = new List<int> { w };
+      if (!excluded.Contains(Hub(i)) && !hubs.Contains(Hub(i)) && !race.Failed.Contains(i) && !failedHere.Contains(i) &&
+          Allowed(i) && hubs.Add(Hub(i))) remaining.Add(i);
+    var order = new List<int> { winner };
     order.AddRange(firsts);
-    order.AddRange(remembered);
+    order.AddRange(remaining);
     order.AddRange(answered.Where(i => !firsts.Contains(i)));
     return order;
   }
@@ -1039,27 +1039,27 @@ public sealed class TransportSupervisor : ITransportWatch
   /// winner: from fresh samples, or by measuring the race order first. Returns the winner
   /// itself when nothing better proves, and null when the better candidate's exit belongs
   /// to the winner's own hub.
-  private async Task<(int, Verified)?> StartOn(int w, Verified proven, IReadOnlySet<string> @out, Raced race, Action? blocking, CancellationToken ct)
+  private async Task<(int, Verified)?> StartOn(int winner, Verified proven, IReadOnlySet<string> excluded, Raced race, Action? blocking, CancellationToken ct)
   {
     var budget = p.ConnectSelectionBudgetMs;
     var network = key!;
     var seen = keySeen;
-    if (budget <= 0 || changes.Count != seen) return (w, proven);
+    if (budget <= 0 || changes.Count != seen) return (winner, proven);
     var started = Now;
     Sample? stored = null;
     if (FreshSample())
     {
-      stored = Preferred(Samples(), w, @out);
-      if (stored is null) return (w, proven);
+      stored = Preferred(Samples(), winner, excluded);
+      if (stored is null) return (winner, proven);
     }
     var c = conditions();
     var records = memory.Network(network, p)?.Endpoints ?? new OrderedDictionary<string, EndpointRecord>();
     var failing = Enumerable.Range(0, candidates.Count)
       .Where(i => (records.GetValueOrDefault(candidates[i].Id)?.ConsecutiveFailures ?? 0) > 0).ToHashSet();
-    var order = Order(w, race, @out, failing);
+    var order = Order(winner, race, excluded, failing);
     if (stored is null)
     {
-      if (sampledKey == network || !c.Awake || c.Saver || order.Count < 2) return (w, proven);
+      if (sampledKey == network || !c.Awake || c.Saver || order.Count < 2) return (winner, proven);
       sampledKey = network;
       memory.Measuring(network, order.Concat(race.Pool).Concat(Enumerable.Range(0, candidates.Count)).Distinct().Select(i => candidates[i].Id), p);
     }
@@ -1068,7 +1068,7 @@ public sealed class TransportSupervisor : ITransportWatch
     if (blocking is not null && Active is not null)
     {
       blocking();
-      if (!await SwitchTo(null)) return (w, proven);
+      if (!await SwitchTo(null)) return (winner, proven);
     }
     var stepCts = CancellationTokenSource.CreateLinkedTokenSource(probes);
     var step = Async.Launch<(int, Proof)?>(async () =>
@@ -1098,7 +1098,7 @@ public sealed class TransportSupervisor : ITransportWatch
         await storing.WaitAsync(stepCts.Token);
         try { done = [.. ended]; }
         finally { storing.Release(); }
-        target = Preferred(Samples().Where(s => done.Contains(s.Index)).ToList(), w, @out);
+        target = Preferred(Samples().Where(s => done.Contains(s.Index)).ToList(), winner, excluded);
         if (target is null) return null;
       }
       var answer = await Ask(target.Index, p.ChallengeTimeoutMs, stepCts.Token);
@@ -1120,15 +1120,15 @@ public sealed class TransportSupervisor : ITransportWatch
       }, ct);
     }
     finally { Async.Stop(stepCts); }
-    if (!result.Item1 || result.Item2 is not { } outcome) return (w, proven);
+    if (!result.Item1 || result.Item2 is not { } outcome) return (winner, proven);
     if (outcome.Item2 is Proof.ForeignExit)
     {
       // A foreign exit on the winner's own hub makes the winner suspect too, so the connect must
       // treat this hub as out.
-      if (Hub(outcome.Item1) == Hub(w)) return null;
+      if (Hub(outcome.Item1) == Hub(winner)) return null;
       foreign.Add(Hub(outcome.Item1));
     }
-    return outcome.Item2.Proven is { } better ? (outcome.Item1, better) : (w, proven);
+    return outcome.Item2.Proven is { } better ? (outcome.Item1, better) : (winner, proven);
   }
 
   // Stored samples of the current network; candidates no longer listed count as unverified.
@@ -1136,12 +1136,12 @@ public sealed class TransportSupervisor : ITransportWatch
     memory.Samples(memory.Network(key!, p)?.Endpoints ?? new OrderedDictionary<string, EndpointRecord>(), candidates)
       .Select(s => Allowed(s.Index) ? s : s with { Verified = false }).ToList();
 
-  // The best-ranked other candidate worth upgrading to from a verified w, or null.
-  private Sample? Preferred(List<Sample> samples, int w, IReadOnlySet<string> @out)
+  // The best-ranked other candidate worth upgrading to from a verified winner, or null.
+  private Sample? Preferred(List<Sample> samples, int winner, IReadOnlySet<string> excluded)
   {
-    var current = samples.FirstOrDefault(s => s.Index == w && s.Verified);
+    var current = samples.FirstOrDefault(s => s.Index == winner && s.Verified);
     if (current is null) return null;
-    var best = TransportSelector.Rank(samples, p.FastKbps).FirstOrDefault(s => s.Index != w && !@out.Contains(Hub(s.Index)));
+    var best = TransportSelector.Rank(samples, p.FastKbps).FirstOrDefault(s => s.Index != winner && !excluded.Contains(Hub(s.Index)));
     return best is not null && TransportSelector.UpgradeWorth(current, best, p) ? best : null;
   }
 
