@@ -13,7 +13,7 @@ using MivoRa.Session.Vpn;
 
 namespace MivoRa.Client.Logic.Auth.Connections;
 
-/// Instance per MivoRa.Client.App.App
+/// Instance per MivoRa.Client.UI.App
 /// <summary>
 /// Retries a record's DELETE until the harbor answers - a disconnect signed during login, an expired
 /// lease, a killed process, a network blip and a 5xx all defer small work rather than break it.
